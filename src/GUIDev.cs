@@ -83,7 +83,9 @@ public class GUIDev : MonoBehaviour
 
  void LoadMapList()
  {
- 
+  maplist.Clear();
+  for(int i = 2; i <= 5; i++)
+  maplist.Add(new GameClass.MapData("map" + i, "file://C://PROJECTS/FPSPROJECT/Maps"));
  }
 
 }

@@ -39,6 +39,7 @@ public class GUILobby : MonoBehaviour
 	Rect rSkinText;
 	static int selectstate = 0;
 	static int selectclass = -1;
+	static GameClass.WeaponInv selectweapon = null;
 	static float tTimer = 0;
 	static int iTimeVal = 0;
 	static string sTimeVal = string.Empty;
@@ -354,10 +355,25 @@ public class GUILobby : MonoBehaviour
 
 	public void DrawWeapon(int i, Rect r, GameClass.WeaponInv w)
 	{
+		GUI.color = GUIM.Contains (r) ? a2 : a1;
+		GUI.DrawTexture (r, tBlack);
+		GUI.color = Color.white;
+		GUI.DrawTexture (new Rect (r.x, r.y, r.width, r.height - GUIM.YRES (24)), w.img);
+		GUIM.DrawText (new Rect (r.x, r.y + r.height - GUIM.YRES (24), r.width, GUIM.YRES (24)), w.weaponname, TextAnchor.MiddleCenter, BaseColor.White, 0, 16, false);
+		if (GUIM.HideButton (r)) {
+			MasterClient.cs.send_lobbyplayer (w.classid, 0, 0, w.id);
+			selectweapon = w;
+			selectstate = 1;
+		}
 	}
 
 	private void DrawPreview()
 	{
+		if (selectweapon == null)
+			return;
+		Rect r = new Rect (Screen.width / 2f - GUIM.YRES (128), GUIM.YRES (320), GUIM.YRES (256), GUIM.YRES (120));
+		GUI.DrawTexture (r, selectweapon.img);
+		GUIM.DrawText (new Rect (r.x, r.y + r.height + GUIM.YRES (8), r.width, GUIM.YRES (24)), selectweapon.weaponname, TextAnchor.MiddleCenter, BaseColor.White, 0, 16, false);
 	}
 
 	public void DrawSkill(int i, Rect r, Texture2D tex, string label)
@@ -366,6 +382,8 @@ public class GUILobby : MonoBehaviour
 
 	public void DrawSkin(int i, Rect r, Texture2D icon, string label)
 	{
+		GUI.DrawTexture (new Rect (r.x, r.y, r.height, r.height), icon);
+		GUIM.DrawText (new Rect (r.x + r.height + GUIM.YRES (8), r.y, r.width - r.height - GUIM.YRES (8), r.height), label, TextAnchor.MiddleLeft, BaseColor.White, 0, 14, false);
 	}
 
 	void DrawChat()

@@ -306,9 +306,9 @@ public static void SetActive(bool v){
 		}
 		if(slidex>-0.75f){
 			slidex-=Time.deltaTime;
-			Rect r1=new Rect(slidex,0,1f,1f);
+			Rect rs=new Rect(slidex,0,1f,1f);
 			GUI.color=new Color(1f, 1f, 1f, 0.9f);
-			GUI.DrawTextureWithTexCoords(r0,tSlide,r1);
+			GUI.DrawTextureWithTexCoords(r0,tSlide,rs);
 			GUI.color=Color.white;
 		}
 

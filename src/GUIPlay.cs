@@ -10,6 +10,7 @@ public class GUIPlay : MonoBehaviour
 
 	public static void SetActive(bool v)
 	{
+		GUIPlay.show = v;
 	}
 
 	private void LoadEnd()

@@ -982,6 +982,7 @@ public class HUD : MonoBehaviour
 
         UpdateDevDropMenu();
         UpdateDrawName();
+        HUDScore.show = Input.GetKey(KeyCode.Tab);
         if (Input.GetKeyUp(KeyCode.Escape) || Input.GetKeyUp(KeyCode.BackQuote))
         {
             ToggleEscapeMenu();

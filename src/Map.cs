@@ -30,6 +30,8 @@ void Awake()
 void LoadMap( )
 {
 	Debug.Log("Map.LoadMap( )");
+	CreateCapture();
+	CreateBlock();
 	StartCoroutine("apply_light");
 }
 

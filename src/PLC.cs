@@ -394,7 +394,9 @@ public class PLC : MonoBehaviour
 
 	public void ForceStop(int id)
 	{
-
+		if (pl[id] == null || pl[id].po == null) return;
+		pl[id].Pos = pl[id].currPos;
+		pl[id].po.an.SetInteger("state", 0);
 	}
 
 	public void Shoot(int id)
