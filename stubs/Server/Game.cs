@@ -337,7 +337,7 @@ public static class Game
 		p.Health = GameData.MaxHealth[p.Class];
 		p.WeaponSlot = 0;
 		p.RegenLeft = 0;
-		p.X = (p.Slot % 5 - 2) * 2f;
+		p.X = (p.Slot / 2 % 5 - 2) * 2f;	// opposite slots face each other
 		p.Y = 0f;
 		p.Z = GameData.SpawnZ[p.Team];
 		WriteSpawn(p); ToAll();

@@ -1,0 +1,24 @@
+using Xunit;
+
+public class StartTests
+{
+	[Fact]
+	public void J1_StartShowsAuthScreenThenMenu()
+	{
+		using (ServerProcess server = new ServerProcess())
+		{
+			string output = Harness.Client(server, "j1@test", "wait 3", "screen");
+			Assert.Contains("Main.Awake( )", output);
+			Assert.Contains("Main.LoadEnd", output);
+			Assert.Contains("Player1", Harness.Texts(Harness.Screen(output)));
+		}
+	}
+
+	[Fact]
+	public void J3_NoLobbyServerStaysOnAuthScreen()
+	{
+		string output = Harness.Client(null, "j3@test", "wait 4", "screen");
+		Assert.Contains("АВТОРИЗАЦИЯ", Harness.Texts(Harness.Screen(output)));
+		Assert.DoesNotContain("Exception", output);
+	}
+}
