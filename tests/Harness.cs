@@ -122,10 +122,10 @@ public static class Harness
 	}
 
 	/// <summary>Host commands that sign in and walk a player from the main menu into the match of the
-	/// server browser's first server, with the class of the given card chosen.</summary>
+	/// server browser's first row (its number badge, the last "1" drawn), with the class of the given card chosen.</summary>
 	public static string[] JoinMatch(string classCard = "ШТУРМОВИК")
 	{
-		return new[] { "wait 3", "click \"НАЙТИ ИГРУ\"", "wait 1", "click \"GUNKEEPERS SERVER #1\"", "wait 0.3",
+		return new[] { "wait 3", "click \"НАЙТИ ИГРУ\"", "wait 1", "click \"1\"", "wait 0.3",
 			"click \"ПОДКЛЮЧИТЬСЯ\"", "wait 3", "click \"" + classCard + "\"", "wait 1" };
 	}
 
