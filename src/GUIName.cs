@@ -144,7 +144,7 @@ public class GUIName : MonoBehaviour
 			{
 				Event.current.character = '\0';
 			}
-			if (Controll.playername.Length > 16)
+			if (Controll.playername.Length >= 16)
 			{
 				Event.current.character = '\0';
 			}
