@@ -104,6 +104,7 @@ int BytesRead;
 			else
 			{
 				client.EndConnect(result);
+				SplitRead = 0;
 				// Starts the receive loop; each finished read runs DoRead, which queues whole
 				// packets and starts the next read.
 				client.GetStream().BeginRead(readBuffer, 0, Client.Rate, new AsyncCallback(DoRead), null);
