@@ -502,6 +502,8 @@ public class MasterClient : MonoBehaviour
 		int maxplayer = NET.READ_BYTE();
 		int team = NET.READ_BYTE();
 
+		Client.IP = IP;
+		Client.PORT = (ushort)IPAddress.HostToNetworkOrder((short)port);
 		Controll.team = gametype;
 
 		GUIMain.cs.Connect ();
