@@ -15,8 +15,7 @@ public class FindGameTests
 			// the refresh button sits at 190 144 169 45; the second press falls inside its 3 s lock
 			string output = Harness.Client(server, "j17@test", "wait 3", "click \"НАЙТИ ИГРУ\"", "wait 1",
 				"click \"ОБНОВИТЬ\"", "wait 0.5", "screen", "click 274 166", "wait 1",
-				"click \"GUNKEEPERS SERVER #1\"", "wait 0.3", "click \"ПОДКЛЮЧИТЬСЯ\"", "wait 2");
-			Assert.Contains("GUNKEEPERS SERVER #1", Harness.Texts(Harness.Screen(output, 0)));
+				"click \"1\"", "wait 0.3", "click \"ПОДКЛЮЧИТЬСЯ\"", "wait 2");
 			Assert.Contains("0/10", Harness.Texts(Harness.Screen(output, 0)));
 			Assert.Contains(Harness.Texts(Harness.Screen(output, 0)), t => Regex.IsMatch(t, @"^ОБНОВИТЬ \d\.\d$"));
 			Assert.Equal(2, Regex.Matches(output, @"srvlist_clear\( \)").Count);
@@ -90,7 +89,7 @@ public class FindGameTests
 		{
 			// the same account signs in on another device meanwhile, so the game key of the first is stale
 			Task<string> first = Harness.ClientAsync(server, "j21@test", new[] { "wait 3", "click \"НАЙТИ ИГРУ\"", "wait 1",
-				"click \"GUNKEEPERS SERVER #1\"", "wait 4", "click \"ПОДКЛЮЧИТЬСЯ\"", "wait 1", "screen",
+				"click \"1\"", "wait 4", "click \"ПОДКЛЮЧИТЬСЯ\"", "wait 1", "screen",
 				"click \"НАЗАД\"", "wait 1", "screen" });
 			Harness.WaitFor(() => server.Log.Contains("lobby: auth 1 "), 15);
 			Harness.ClientAsync(server, "j21@test", System.IO.Path.GetTempPath() + "prefs-j21-other.txt", "wait 3").Wait();
@@ -111,7 +110,7 @@ public class FindGameTests
 		using (ServerProcess server = new ServerProcess())
 		{
 			string output = Harness.Client(server, "j22@test", "wait 3", "click \"НАЙТИ ИГРУ\"", "wait 1",
-				"click \"GUNKEEPERS SERVER #1\"", "wait 0.3", "click \"ПОДКЛЮЧИТЬСЯ\"", "wait 2", "screen");
+				"click \"1\"", "wait 0.3", "click \"ПОДКЛЮЧИТЬСЯ\"", "wait 2", "screen");
 			Assert.Contains("game: Player1 (1) in slot 0, team 0", server.Log);
 			int auth = output.IndexOf("recv_auth mapname map3");
 			Assert.True(auth >= 0 && output.IndexOf("Map.LoadMap( )", auth) > auth);

@@ -557,7 +557,7 @@ public class RuleTests
 	public class Menus
 	{
 		[Fact]
-		public void NameEditDropsOtherCharactersAndStopsPastSixteen()
+		public void NameEditDropsOtherCharactersAndStopsAtSixteen()
 		{
 			World.Ensure();
 			GUIName gn = GameObject.Find("GUI").GetComponent<GUIName>();
@@ -575,7 +575,7 @@ public class RuleTests
 				Assert.Equal("Ab_9 .Яя", Controll.playername);
 
 				World.Type("0123456789xyz");
-				Assert.Equal("Ab_9 .Яя012345678", Controll.playername);
+				Assert.Equal("Ab_9 .Яя01234567", Controll.playername);
 			}
 			finally
 			{
