@@ -174,7 +174,7 @@ public class RoundTests
 		ServerProcess server = new ServerProcess();
 		Task<string> client = Harness.ClientAsync(server, "j38@test", Harness.Concat(Harness.JoinMatch(), new[] {
 			"send GUI Command hello server", "wait 0.5", "send GUI Command dropmenu", "wait 1", "screen",
-			"click \"НАЙТИ ИГРУ\"", "wait 1", "click \"GUNKEEPERS SERVER #1\"", "wait 4", "click \"ПОДКЛЮЧИТЬСЯ\"", "wait 1.5", "screen" }));
+			"click \"НАЙТИ ИГРУ\"", "wait 1", "click \"1\"", "wait 4", "click \"ПОДКЛЮЧИТЬСЯ\"", "wait 1.5", "screen" }));
 		// the servers go down once the list is shown, before the player connects
 		Harness.WaitFor(() => server.Log.Contains("left slot"), 40);
 		await Task.Delay(2500);
