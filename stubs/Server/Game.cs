@@ -233,13 +233,13 @@ public static class Game
 		{
 			case 1: OnPos(p); break;
 			case 3: OnAttack(p, len); break;
-			case 9: Begin(9); Bytes(p.Slot); ToAll(p); break;
+			case 9: Begin(9); Bytes(p.Slot); ToAll(p); Server.Log("game: " + p.Name + " reloads"); break;
 			case 10: OnSpecial(p); break;
 			case 12: OnSpecialDrop(p); break;
 			case 16: OnEntPos(p); break;
 			case 18: OnEntDamage(); break;
 			case 19: OnEntAttack(); break;
-			case 22: p.WeaponSlot = Math.Min(NET.READ_BYTE(), 2); Begin(22); Bytes(p.Slot, p.WeaponSlot); ToAll(p); break;
+			case 22: p.WeaponSlot = Math.Min(NET.READ_BYTE(), 2); Begin(22); Bytes(p.Slot, p.WeaponSlot); ToAll(p); Server.Log("game: " + p.Name + " takes weapon slot " + p.WeaponSlot); break;
 			case 23: { string text = NET.READ_STRING(); Begin(23); NET.WRITE_BYTE((byte)p.Slot); NET.WRITE_STRING(text); ToAll(); break; }
 			case 26: OnChangeClass(p); break;
 			case 28: break;
