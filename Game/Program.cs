@@ -10,9 +10,16 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
-static class Program
+public static class Program
 {
 	static void Main(string[] args)
+	{
+		Start(args);
+		Host.Run();
+	}
+
+	/// <summary>Takes the settings and builds the startup objects; the tests' in-process world starts here too.</summary>
+	public static void Start(string[] args)
 	{
 		var opt = new Dictionary<string, string>();
 		for (int i = 0; i + 1 < args.Length; i += 2) opt[args[i].TrimStart('-')] = args[i + 1];
@@ -59,7 +66,6 @@ static class Program
 			Make("DirectionalLight", typeof(Light));
 			Make("MenuCamera", typeof(Camera), typeof(AudioSource));
 		});
-		Host.Run();
 	}
 
 	static void Make(string name, params Type[] components)

@@ -21,36 +21,12 @@ static class World
 	{
 		if (built) return;
 		built = true;
-		string root = Harness.Root;
-		MasterClient.IP = "127.0.0.1";
-		MasterClient.PORT = Harness.FreePort();
-		Client.IP = "127.0.0.1";
-		CLoader.host = new Uri(Path.Combine(root, "Bundles")).AbsoluteUri;
-		GP.account = "rules@test";
-		Host.ResourcesDir = Path.Combine(root, "src", "Resources");
-		Host.PrefsFile = Path.Combine(Path.GetTempPath(), "rules-prefs-" + Environment.ProcessId + ".txt");
-		Host.BuildScene(() =>
-		{
-			Make("Main", typeof(global::Main), typeof(MasterClient), typeof(Client), typeof(Shooter), typeof(PLC),
-				typeof(GOP), typeof(Map), typeof(CLoader), typeof(Controll), typeof(GP), typeof(AM));
-			Make("GUI", typeof(GUIM), typeof(GUIMain), typeof(GUITop), typeof(GUIInv), typeof(GUIInv2), typeof(GUIShop),
-				typeof(GUIWeapon), typeof(GUIOptions), typeof(GUIName), typeof(GUIGold), typeof(GUIPlay), typeof(GUILobby),
-				typeof(GUIServer), typeof(GUIStats), typeof(GUIRank), typeof(GUIResult), typeof(GUIDev), typeof(HUD),
-				typeof(HUDLoader), typeof(HUDSelect), typeof(HUDScore), typeof(HUDIndicator), typeof(ControllTouch),
-				typeof(global::Console), typeof(GUI3D));
-			Make("DirectionalLight", typeof(Light));
-			Make("MenuCamera", typeof(Camera), typeof(AudioSource));
-		});
+		Program.Start(new[] { "--lobby", "127.0.0.1:" + Harness.FreePort(), "--account", "rules@test",
+			"--prefs", Path.Combine(Path.GetTempPath(), "rules-prefs-" + Environment.ProcessId + ".txt") });
 		DateTime end = DateTime.Now.AddSeconds(20);
 		while (Shooter.weapon[0] == null && DateTime.Now < end) Frame();
 		Frame();
 		if (Shooter.weapon[0] == null) throw new InvalidOperationException("the common bundle did not load");
-	}
-
-	static void Make(string name, params Type[] components)
-	{
-		GameObject go = new GameObject(name);
-		foreach (Type t in components) go.AddComponent(t);
 	}
 
 	public static void Frame(int n = 1)
