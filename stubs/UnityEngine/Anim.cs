@@ -74,7 +74,6 @@ namespace UnityEngine
         public void Stop() { foreach (AnimationState s in S.Values) s.enabled = false; }
 
         public bool isPlaying { get { foreach (AnimationState s in S.Values) if (s.running) return true; return false; } }
-        public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.running; }
 
         // Placeholder files: `clips=draw:0.6,fire:0.1`; the first clip is the default one.
         string clips
@@ -105,7 +104,6 @@ namespace UnityEngine
         internal AnimatorStateInfo(string state, float normalizedTime) { this.state = state; time = normalizedTime; }
         public float normalizedTime { get { return time; } }
         public float length { get { return 1f; } }
-        public bool IsName(string name) { return name == state || (name != null && name.EndsWith("." + state)); }
     }
 
     public class Animator : Behaviour
@@ -165,6 +163,5 @@ namespace UnityEngine
 
         public float GetFloat(string name) { D.floats.TryGetValue(name, out float v); return v; }
         public void SetLayerWeight(int layerIndex, float weight) { D.weights[layerIndex] = weight; }
-        public float GetLayerWeight(int layerIndex) { return D.weights.TryGetValue(layerIndex, out float w) ? w : (layerIndex == 0 ? 1f : 0f); }
     }
 }

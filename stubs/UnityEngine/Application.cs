@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool runInBackground { get; set; }
-		public static bool isMobilePlatform => false;
 
 		// A call to the hosting page's script.
 		public static void ExternalCall(string functionName, params object[] args) => Host.OnExternalCall?.Invoke(functionName, args);

@@ -20,7 +20,6 @@ namespace UnityEngine
         public float maxDistance { get; set; } = 500f;
         public bool playOnAwake { get; set; } = true;
         public bool loop { get; set; }
-        public bool mute { get; set; }
 
         public bool isPlaying
         {

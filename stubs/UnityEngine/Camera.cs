@@ -21,8 +21,6 @@ namespace UnityEngine
 			get => new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height);
 			set => rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height);
 		}
-		public int pixelWidth => (int)pixelRect.width;
-		public int pixelHeight => (int)pixelRect.height;
 		public float aspect { get { Rect r = pixelRect; return r.height > 0 ? r.width / r.height : 1; } }
 
 		public void Render() { renderCount++; }
@@ -47,11 +45,6 @@ namespace UnityEngine
 			float ty = (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);
 			Vector3 d = transform.rotation * new Vector3((2 * position.x - 1) * ty * aspect, (2 * position.y - 1) * ty, 1);
 			return new Ray(transform.position + d * nearClipPlane, d);
-		}
-		public Ray ScreenPointToRay(Vector3 position)
-		{
-			Rect r = pixelRect;
-			return ViewportPointToRay(new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, 0));
 		}
 	}
 }

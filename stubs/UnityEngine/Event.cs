@@ -17,17 +17,13 @@ namespace UnityEngine
 		public Vector2 mousePosition;
 		public Vector2 delta;
 		public int button;
-		public int clickCount;
 		public KeyCode keyCode;
 		public char character;
 		public EventModifiers modifiers;
 
-		public bool shift => (modifiers & EventModifiers.Shift) != 0;
 		public bool control => (modifiers & EventModifiers.Control) != 0;
-		public bool alt => (modifiers & EventModifiers.Alt) != 0;
 		public bool command => (modifiers & EventModifiers.Command) != 0;
 		public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
-		public bool isMouse => type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag;
 
 		public void Use()
 		{

@@ -7,11 +7,8 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	public static class Input
@@ -25,10 +22,6 @@ namespace UnityEngine
 		public static string inputString { get; private set; } = "";
 		public static Vector3 mousePosition => new Vector3(pointer.x, Screen.height - pointer.y, 0f);
 		public static Touch[] touches => (Touch[])touchList.Clone();
-		public static int touchCount => touchList.Length;
-		public static Touch GetTouch(int i) => touchList[i];
-		public static bool anyKey => held.Count > 0 || mHeld[0] || mHeld[1] || mHeld[2];
-		public static bool anyKeyDown => down.Count > 0 || mDown[0] || mDown[1] || mDown[2];
 
 		public static bool GetKey(KeyCode k) => k >= KeyCode.Mouse0 && k <= KeyCode.Mouse2 ? mHeld[k - KeyCode.Mouse0] : held.Contains(k);
 		public static bool GetKeyDown(KeyCode k) => k >= KeyCode.Mouse0 && k <= KeyCode.Mouse2 ? mDown[k - KeyCode.Mouse0] : down.Contains(k);
@@ -37,7 +30,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int b) => b >= 0 && b < 3 && mDown[b];
 		public static bool GetMouseButtonUp(int b) => b >= 0 && b < 3 && mUp[b];
 
-		public static float GetAxisRaw(string name) => GetAxis(name);
 		public static float GetAxis(string name)
 		{
 			switch (name)
@@ -89,14 +81,13 @@ namespace UnityEngine
 			if (press) mDown[b] = true; else mUp[b] = true;
 			var e = Event.Queue(press ? EventType.MouseDown : EventType.MouseUp);
 			e.button = b;
-			e.clickCount = 1;
 		}
 
 		internal static void Look(float dx, float dy) { lookX = dx; lookY = dy; }
 
 		internal static void TouchAt(float x, float y, TouchPhase phase)
 		{
-			touchList = new[] { new Touch { fingerId = 0, position = new Vector2(x, Screen.height - y), phase = phase, tapCount = 1 } };
+			touchList = new[] { new Touch { position = new Vector2(x, Screen.height - y), phase = phase } };
 		}
 
 		internal static void EndFrame()

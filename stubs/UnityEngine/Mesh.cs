@@ -22,7 +22,6 @@ namespace UnityEngine
 			set { while (m_Sub.Count > value) m_Sub.RemoveAt(m_Sub.Count - 1); while (m_Sub.Count < value) m_Sub.Add(new int[0]); m_All = null; }
 		}
 		public int[] GetTriangles(int submesh) => (int[])m_Sub[submesh].Clone();
-		public void SetTriangles(int[] triangles, int submesh) { m_Sub[submesh] = (int[])triangles.Clone(); m_All = null; }
 		public Bounds bounds
 		{
 			get

@@ -49,7 +49,6 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) => PlayerLoop.StopCoroutines(this, c => c.method == methodName);
 		public void StopCoroutine(IEnumerator routine) => PlayerLoop.StopCoroutines(this, c => c.routine == routine);
 		public void StopCoroutine(Coroutine routine) => PlayerLoop.StopCoroutines(this, c => c == routine);
-		public void StopAllCoroutines() => PlayerLoop.StopCoroutines(this, null);
 
 		static readonly Dictionary<(Type, string), MethodInfo> callbacks = new Dictionary<(Type, string), MethodInfo>();
 

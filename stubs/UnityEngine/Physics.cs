@@ -255,8 +255,6 @@ namespace UnityEngine
 			get => (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation;
 			set => constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation;
 		}
-		public bool IsSleeping() => m_Resting;
-		public void WakeUp() { m_Resting = false; }
 
 		// The velocity changes at the next physics step, as in Unity.
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)

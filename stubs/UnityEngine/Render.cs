@@ -42,12 +42,10 @@ namespace UnityEngine
         }
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public void SetColor(string name, Color value) { colors[name] = value; }
         public Color GetColor(string name) { colors.TryGetValue(name, out Color c); return c; }
         public void SetTexture(string name, Texture value) { textures[name] = value; }
         public Texture GetTexture(string name) { textures.TryGetValue(name, out Texture t); return t; }
-        public bool HasProperty(string name) { return colors.ContainsKey(name) || textures.ContainsKey(name); }
     }
 
     public class Renderer : Component
@@ -142,17 +140,6 @@ namespace UnityEngine
             Array.Copy(colors, pixels, pixels.Length);
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            if (pixels.Length == 0) return new Color(0f, 0f, 0f, 0f);
-            return pixels[Math.Clamp(y, 0, h - 1) * w + Math.Clamp(x, 0, w - 1)];
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            if (x >= 0 && y >= 0 && x < w && y < h) pixels[y * w + x] = color;
-        }
-
         public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
     }
 
@@ -162,7 +149,6 @@ namespace UnityEngine
     {
         public LightType type { get; set; } = LightType.Point;
         public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
-        public float intensity { get; set; } = 1f;
     }
 
     public static class QualitySettings

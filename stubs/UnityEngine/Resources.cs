@@ -76,7 +76,6 @@ namespace UnityEngine
 
 		public Object LoadAsset(string name) => prefabs.TryGetValue(Short(name), out GameObject g) ? g : null;
 		public T LoadAsset<T>(string name) where T : Object => LoadAsset(name) as T;
-		public string[] GetAllScenePaths() => scenes.Keys.ToArray();
 		public bool isStreamedSceneAssetBundle => scenes.Count > 0;
 		public void Unload(bool unloadAllLoadedObjects) => loaded.Remove(this);
 

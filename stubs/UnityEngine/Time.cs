@@ -11,7 +11,6 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static int frameCount { get; private set; }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float realtimeSinceStartup => (float)clock.Elapsed.TotalSeconds;
 
 		// Start of a frame; like Unity, one frame's step is at most 1/3 s.

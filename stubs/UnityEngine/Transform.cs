@@ -80,8 +80,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int childCount => children.Count;
-		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
 		// A child by name, or a path of names below this one; inactive children count.
@@ -108,8 +106,6 @@ namespace UnityEngine
 			return Div(Quaternion.Inverse(lr) * (v - lp), ls);
 		}
 
-		public Vector3 TransformDirection(Vector3 d) => rotation * d;
-		public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
 		static float Div(float a, float b) => b == 0 ? 0 : a / b;
 		static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(Div(a.x, b.x), Div(a.y, b.y), Div(a.z, b.z));
