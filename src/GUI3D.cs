@@ -53,5 +53,8 @@ public class GUI3D : MonoBehaviour
       else foreach(Renderer r2d in rs) r2d.material.SetColor("_Color", Color.white);
     }
     csCam.Render();
+    go.SetActive(b);
+    go.transform.position = p;
+    go.transform.eulerAngles = r2;
   }
 }

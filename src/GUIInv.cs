@@ -52,7 +52,7 @@ public class GUIInv : MonoBehaviour {
 		show = v;
 		if (v) {
 			GUIShop.hcount = 0;
-			for (int a=0; a<14; a++) {
+			for (int a=0; a<weapon.Length; a++) {
 				if (weapon[a] == null) continue;
 				if (weapon[a].purch) GUIShop.hcount++;
 			}

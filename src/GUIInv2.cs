@@ -146,7 +146,7 @@ public class GUIInv2 : MonoBehaviour {
 		var ril = new Rect(0,0,1,1);
 		if (w.img != null) {
 			if (Time.time > GUIInv.wtime[w.id]) {
-				GUIInv.wscale[w.id] += Time.deltaTime*10;
+				if (Event.current.type == EventType.Repaint) GUIInv.wscale[w.id] += Time.deltaTime*10;
 				if (GUIInv.wscale[w.id] > 1) GUIInv.wscale[w.id] = 1;
 				ril.Set(0,0,ri.width*GUIInv.wscale[w.id],ri.width/2*GUIInv.wscale[w.id]);
 				ril.center = new Vector2(ri.x+ri.width/2,ri.y+ri.width/4);

@@ -423,10 +423,6 @@ public class GUILobby : MonoBehaviour
 				Event.current.Use ();
 				return;
 			default:
-				if (Event.current.command || Event.current.control) {
-					SendMsg ();
-					return;
-				}
 				break;
 			}
 		}

@@ -126,9 +126,10 @@ public static void SetActive(bool v){
 		}
 
 		if (v) {
-			int sw0 = GUIInv2.weaponset [GUIInv2.currclass].primary.id;
-			int sw1 = GUIInv2.weaponset [GUIInv2.currclass].secondary.id;
-			int sw2 = GUIInv2.weaponset [GUIInv2.currclass].special.id;
+			GameClass.WeaponSet ws = GUIInv2.weaponset [GUIInv2.currclass];
+			int sw0 = ws.primary == null ? -1 : ws.primary.id;
+			int sw1 = ws.secondary == null ? -1 : ws.secondary.id;
+			int sw2 = ws.special == null ? -1 : ws.special.id;
 		
 			PLC.cs.Create (0, "PREVIEW", 0);
 			PLC.cs.UpdatePlayer (0, 0, GUIInv2.currclass, 0, 0, sw0, sw1, sw2);
@@ -305,7 +306,7 @@ public static void SetActive(bool v){
 			slidetime=Time.time+3.5f;
 		}
 		if(slidex>-0.75f){
-			slidex-=Time.deltaTime;
+			if(Event.current.type==EventType.Repaint)slidex-=Time.deltaTime;
 			Rect rs=new Rect(slidex,0,1f,1f);
 			GUI.color=new Color(1f, 1f, 1f, 0.9f);
 			GUI.DrawTextureWithTexCoords(r0,tSlide,rs);
@@ -366,7 +367,7 @@ public static void SetActive(bool v){
 				bscale[n]=1.15f;
 			}
 			if(bscale[n]>1f){
-				bscale[n]-=Time.deltaTime*0.5f;
+				if(Event.current.type==EventType.Repaint)bscale[n]-=Time.deltaTime*0.5f;
 				if(bscale[n]<1f)bscale[n]=1f;
 			}
 

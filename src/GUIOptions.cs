@@ -248,6 +248,7 @@ public class GUIOptions : MonoBehaviour
 			if (GUIM.HideButton(this.rCancel))
 			{
 				GUIOptions.Load();
+				GUIOptions.changed = false;
 			}
 			if (GUIM.HideButton(this.rApply))
 			{

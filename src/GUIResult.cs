@@ -170,9 +170,9 @@ public class GUIResult : MonoBehaviour
         Rect r2 = new Rect(Screen.width / 2f + GUIM.YRES(273), Screen.height - GUIM.YRES(160), GUIM.YRES(220), GUIM.YRES(48));
         GUI.DrawTexture(r2, tYellow);
 
-        // Every 3.5 seconds the sheen restarts at 0.75; each OnGUI call then subtracts deltaTime,
-        // so after about 1.5 seconds of decrements it passes -0.75 and the button stays plain
-        // until the next restart.
+        // Every 3.5 seconds the sheen restarts at 0.75; each repaint then subtracts deltaTime,
+        // so after about 1.5 seconds it passes -0.75 and the button stays plain until the next
+        // restart.
         if (Time.time > slidetime)
         {
             slidex = 0.75f;
@@ -181,7 +181,7 @@ public class GUIResult : MonoBehaviour
 
         if (slidex > -0.75f)
         {
-            slidex -= Time.deltaTime;
+            if (Event.current.type == EventType.Repaint) slidex -= Time.deltaTime;
             Rect r3 = new Rect(slidex, 0, 1f, 1f);
             // Slightly transparent so the yellow shows through; the color is reset afterwards so
             // later draws are not tinted.

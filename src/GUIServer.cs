@@ -197,6 +197,7 @@ public class GUIServer : MonoBehaviour
         {
             // Old entries go first; the list stays empty until new ones are added to server.
             server.Clear();
+            currserver = null;
 
             MasterClient.cs.send_list();
             timerefresh = Time.time + 3f;
@@ -226,9 +227,9 @@ public class GUIServer : MonoBehaviour
     //DRAW BACK
     public void DrawBack()
     {
-        // Phase rises by 0.75 per second of deltaTime added and wraps at 1, a loop of about 1.33
+        // Phase rises by 0.75 per second of repainted frames and wraps at 1, a loop of about 1.33
         // seconds.
-        backoffset += Time.deltaTime * 0.75f;
+        if (Event.current.type == EventType.Repaint) backoffset += Time.deltaTime * 0.75f;
         if (backoffset > 1)
         {
             backoffset = 0f;

@@ -215,7 +215,7 @@ public class GUIShop : MonoBehaviour {
                     hc++;
                 }
             }
-            hcount = hc / 2;
+            hcount = (hc + 1) / 2;
             if (id == 0) hcount = 5;
 
             OnResizeScroll();

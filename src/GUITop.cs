@@ -127,7 +127,7 @@ public class GUITop : MonoBehaviour {
 
 		GUI.color=Color.white;
 		if(HUD.show && !GUIOptions.show){
-			backoffset+=Time.deltaTime*0.75f;
+			if(Event.current.type==EventType.Repaint)backoffset+=Time.deltaTime*0.75f;
 			if(backoffset>1)backoffset=0;
 			
 			Rect rb=new Rect(Screen.width/2f+GUIM.YRES(100),Screen.height/2f-GUIM.YRES(24),-GUIM.YRES(200),GUIM.YRES(48));
@@ -159,7 +159,7 @@ public class GUITop : MonoBehaviour {
 		GUI.color=Color.white;
 		if(GUIOptions.show)return;
 
-		backoffset+=Time.deltaTime*0.75f;
+		if(Event.current.type==EventType.Repaint)backoffset+=Time.deltaTime*0.75f;
 		if(backoffset>1)backoffset=0;
 		
 		Rect rb=new Rect(Screen.width/2f+GUIM.YRES(100),Screen.height/2f-GUIM.YRES(160),-GUIM.YRES(200),GUIM.YRES(48));
@@ -267,7 +267,7 @@ public class GUITop : MonoBehaviour {
 		Rect ra=new Rect(GUIM.YRES(80),GUIM.YRES(13),GUIM.YRES(41),GUIM.YRES(41)),
 			 rb=new Rect(GUIM.YRES(134),GUIM.YRES(13),GUIM.YRES(41),GUIM.YRES(41)),
 			 rc=new Rect(GUIM.YRES(80)+def,GUIM.YRES(13)+def,GUIM.YRES(41)-def*2,GUIM.YRES(41)-def*2),
-			 rd=new Rect(GUIM.YRES(80)+def,GUIM.YRES(13)+def,GUIM.YRES(41)-def*2,GUIM.YRES(41)-def*2);
+			 rd=new Rect(GUIM.YRES(134)+def,GUIM.YRES(13)+def,GUIM.YRES(41)-def*2,GUIM.YRES(41)-def*2);
 		GUI.color=cgray2;
 		GUI.DrawTexture(ra,tWhite);
 		GUI.DrawTexture(rb,tWhite);

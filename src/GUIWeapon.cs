@@ -124,7 +124,7 @@ public class GUIWeapon : MonoBehaviour
 			return;
 		GUITop.cs.DrawMenu();
 
-		backoffset+=Time.deltaTime*0.75f;
+		if(Event.current.type==EventType.Repaint)backoffset+=Time.deltaTime*0.75f;
 		if(backoffset>1)
 			backoffset=0;
 		Rect br = new Rect(Screen.width/2f-GUIM.YRES(300+200)-GUIM.YRES(12)*backoffset,Screen.height-GUIM.YRES(200),GUIM.YRES(200),GUIM.YRES(48));
