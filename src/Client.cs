@@ -74,8 +74,8 @@ int BytesRead;
 	public void Connect( )
 	{
 		Active = false;
-		// Only an old client that is still connected is closed here; a disconnected one is simply
-		// replaced.
+		// An old client that is still connected has its stream closed as well; a disconnected one is
+		// closed and replaced.
 		if(client != null)
 		{
 			if(client.Connected)
@@ -85,6 +85,7 @@ int BytesRead;
 				client.Close();
 				client = null;
 			}
+			else client.Close();
 		}
 
 		try
@@ -93,12 +94,13 @@ int BytesRead;
 			client.NoDelay = true;
 			IAsyncResult result = client.BeginConnect(IP, PORT, null, null);
 			// Blocks the calling thread for up to two seconds. Connected is checked afterwards, so
-			// a connection that finishes later counts as a failure.
+			// a connection that finishes later counts as a failure and its client is closed.
 			result.AsyncWaitHandle.WaitOne(2000);
 			if(!client.Connected)
 			{
 				Debug.Log("client connection error (server is not active)");
 				Active = false;
+				client.Close();
 				client = null;
 			}
 			else
@@ -137,7 +139,8 @@ int BytesRead;
 			{
 				buffer = packetlist[i].Buffer;
 				len = packetlist[i].Len;
-				ProcessData();
+				try { ProcessData(); }
+				catch(Exception e) { Debug.LogException(e); }
 			}
 			// Clears every packet just handled in one step, after the loop.
 			packetlist.Clear();
@@ -160,8 +163,8 @@ int BytesRead;
 
 void DoRead(IAsyncResult ar)
 {
-	// Runs on a callback thread. Any exception, such as one from a stream closed by Disconnect, is
-	// swallowed and ends the read loop.
+	// Runs on a callback thread. Any exception, such as one from a stream closed by Disconnect, ends
+	// the read loop and flags the disconnect.
 	try
 	{
 		BytesRead = client.GetStream().EndRead(ar);
@@ -213,7 +216,7 @@ void DoRead(IAsyncResult ar)
 		}
 		client.GetStream().BeginRead(readBuffer, SplitRead, readlen, new AsyncCallback(DoRead), null);
 	}
-	catch(Exception){ }
+	catch(Exception){ forcedisconnect = true; }
 }
 
 /// <summary>
@@ -702,12 +705,12 @@ void recv_score( )
 	Player player = PLC.cs.GetLocalPlayer();
 	// gamestate is compared with the local team to choose a three-second round caption. A score of
 	// 2 for either side ends the match: a 999-second result caption is shown and all ten player
-	// slots are stopped.
-	if(gamestate == player.team)HUD.cs.SetScoreName("ТОЧКА ЗАХВАЧЕНА", 3f);
+	// slots are stopped. Without a local player no caption is a success.
+	if(player != null && gamestate == player.team)HUD.cs.SetScoreName("ТОЧКА ЗАХВАЧЕНА", 3f);
 	else HUD.cs.SetScoreName("ЗАХВАТ НЕ УДАЛСЯ", 3f);
 	if(score1 == 2 || score2 == 2)
 	{
-		if(score1 == 2 && player.team == 0 || score2 == 2 && player.team == 1)HUD.cs.SetScoreName("ПОБЕДА", 999);
+		if(player != null && (score1 == 2 && player.team == 0 || score2 == 2 && player.team == 1))HUD.cs.SetScoreName("ПОБЕДА", 999);
 		else HUD.cs.SetScoreName("ПОРАЖЕНИЕ", 999);
 		HUD.cs.SetSplit(true);
 		for(int i = 0;i < 10;i++)PLC.cs.ForceStop(i);
@@ -822,7 +825,7 @@ void recv_gameend( )
 	// gamestate 2 is a draw; any other value is compared with the local team. The result texts are
 	// copied before the connection closes and the menu drops.
 	if(gamestate == 2)HUD.cs.SetScoreName("НИЧЬЯ", 999);
-	else if(PLC.cs.GetLocalPlayer().team == gamestate)HUD.cs.SetScoreName("ПОБЕДА", 999);
+	else if(PLC.cs.GetLocalPlayer() != null && PLC.cs.GetLocalPlayer().team == gamestate)HUD.cs.SetScoreName("ПОБЕДА", 999);
 	else HUD.cs.SetScoreName("ПОРАЖЕНИЕ", 999);
 	GUIResult.CopyData();
 

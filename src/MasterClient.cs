@@ -42,7 +42,8 @@ public class MasterClient : MonoBehaviour
 	TcpClient client;
 	public byte[] sendbuffer;
 	/// <summary>
-	/// Set by DoRead when the stream closes or a frame size is out of range; Update only clears it.
+	/// Set by DoRead when the stream closes, a read fails or a frame size is out of range; Update only
+	/// clears it.
 	/// </summary>
 	static bool forcedisconnect = false;
 	/// <summary>
@@ -73,7 +74,7 @@ public class MasterClient : MonoBehaviour
 
 	/// <summary>
 	/// SplitRead counts the valid bytes at the front of readBuffer; only DoRead advances it, and
-	/// WebSocketUpdate resets it.
+	/// Connect and WebSocketUpdate reset it.
 	/// </summary>
 	int SplitRead;
 	int BytesRead;
@@ -89,6 +90,8 @@ public class MasterClient : MonoBehaviour
 			return;
 		}
 
+		if (client != null) client.Close();
+
 		try
 		{
 			client = new TcpClient();
@@ -96,15 +99,17 @@ public class MasterClient : MonoBehaviour
 
 			IAsyncResult conn = client.BeginConnect(IP, PORT, null, null);
 			// If the two-second wait ends without a connection, the attempt counts as failed and
-			// EndConnect is never called.
+			// the client is closed, which ends the pending connect.
 			conn.AsyncWaitHandle.WaitOne(2000);
 			if (!client.Connected)
 			{
+				client.Close();
 				Active = false;
 			}
 			else
 			{
 				client.EndConnect(conn);
+				SplitRead = 0;
 				client.GetStream().BeginRead(readBuffer, 0, Rate, new AsyncCallback(DoRead), null);
 				Active = true;
 			}
@@ -134,7 +139,7 @@ public class MasterClient : MonoBehaviour
 		w = new WebSocket (new Uri ("wss://"+IP+":"+(PORT+1000)+"/?time=" + Time.realtimeSinceStartup));
 		// Starts the three-second watchdog before the connect yields, so a connect that stalls
 		// still gets retried.
-		StartCoroutine (StartReconnect ());
+		StartCoroutine ("StartReconnect");
 
 		yield return StartCoroutine (w.Connect());
 
@@ -174,7 +179,7 @@ public class MasterClient : MonoBehaviour
 		}
 
 		GUIMain.sAuth = GUIMain.sAuth+" ("+concount+")";
-		StartCoroutine (WebSocketUpdate ());
+		StartCoroutine ("WebSocketUpdate");
 	}
 
 	void Update ()
@@ -187,7 +192,8 @@ public class MasterClient : MonoBehaviour
 			{
 				buffer = packetlist[i].Buffer;
 				len = packetlist[i].Len;
-				ProcessData ();
+				try { ProcessData (); }
+				catch (Exception e) { Debug.LogException (e); }
 			}
 
 			packetlist.Clear();
@@ -279,6 +285,7 @@ public class MasterClient : MonoBehaviour
 		}
 		catch (Exception)
 		{
+			forcedisconnect = true;
 		}
 	}
 
@@ -504,7 +511,7 @@ public class MasterClient : MonoBehaviour
 
 		Client.IP = IP;
 		Client.PORT = (ushort)IPAddress.HostToNetworkOrder((short)port);
-		Controll.team = gametype;
+		Controll.team = team;
 
 		GUIMain.cs.Connect ();
 	}
