@@ -275,7 +275,7 @@ public class GOP : MonoBehaviour
             if (pgoGrenade == null) return;
             go = Instantiate(pgoGrenade);
             go.transform.localPosition = pos;
-            go.name = "grenade_" + Time.time;
+            go.name = "grenade_" + go.GetInstanceID();
             GameObject goObj = GameObject.Find(go.name + "/obj");
             goObj.transform.localEulerAngles = rot;
 
@@ -339,7 +339,7 @@ public class GOP : MonoBehaviour
             if (pgoMine == null) return;
             go = Instantiate(pgoMine);
             go.transform.localPosition = pos;
-            go.name = "mine_" + Time.time;
+            go.name = "mine_" + go.GetInstanceID();
             GameObject goObj = GameObject.Find(go.name + "/obj");
             goObj.transform.localEulerAngles = rot;
 
@@ -388,7 +388,7 @@ public class GOP : MonoBehaviour
             if (pgoTomahawk == null) return;
             go = Instantiate(pgoTomahawk);
             go.transform.localPosition = pos;
-            go.name = "tomahawk_" + Time.time;
+            go.name = "tomahawk_" + go.GetInstanceID();
 
             // rifght object selection for local reference
             GameObject goObj = GameObject.Find(go.name + "/obj");

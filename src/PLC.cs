@@ -209,7 +209,7 @@ public class PLC : MonoBehaviour
 			}
 
 			GameObject go = Instantiate(p_gopw) as GameObject;
-			go.name = "p_weapon_" + w.weaponname + "_" + Time.time;
+			go.name = "p_weapon_" + w.weaponname + "_" + go.GetInstanceID();
 			GameObject goMuzzle = null;
 			if (w.idx == 12 || w.idx == 13)
 			{

@@ -63,6 +63,8 @@ public class PlayerAudio : MonoBehaviour
 			return -1;
 
 		MeshCollider meshCollider = raycastHit.collider as MeshCollider;
+		if(meshCollider == null)
+			return 0;
 		Mesh mesh = meshCollider.sharedMesh;
 		// Subtracting each submesh's index count locates the hit; e.g. triangleIndex 50 gives 150,
 		// submesh 0 holds 120 leaving 30, submesh 1 holds 90, so i is 1.
@@ -81,7 +83,10 @@ public class PlayerAudio : MonoBehaviour
 		
 		Material material = meshCollider.GetComponent<MeshRenderer>().sharedMaterials[i];
 		
-		// Name characters 4 to 6 choose the surface; any other name counts as concrete.
+		// Name characters 4 to 6 choose the surface; any other name, and any collider other than a
+		// mesh, counts as concrete.
+		if(material.name.Length < 7)
+			return 0;
 		if(material.name[4] == 'M' && material.name[5] == 'E' && material.name[6] == 'T')
 			return 1;
 		

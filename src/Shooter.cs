@@ -687,19 +687,21 @@ public class Shooter : MonoBehaviour
 
 
             Vector3 vDir = Controll.goCamera.transform.forward + fv;
-            Vector3 pos0 = Shooter.cw.goMuzzle.transform.position;
-            Vector3 ang0 = Shooter.cw.goMuzzle.transform.eulerAngles;
+            // A weapon without a muzzle fires from the camera and draws no tracer.
+            Vector3 pos0 = Shooter.cw.goMuzzle != null ? Shooter.cw.goMuzzle.transform.position : Controll.goCamera.transform.position;
+            Vector3 ang0 = Shooter.cw.goMuzzle != null ? Shooter.cw.goMuzzle.transform.eulerAngles : Vector3.zero;
 
             RaycastHit bullethit;
             if (Physics.Raycast(Controll.goCamera.transform.position, vDir, out bullethit) == false)
             {
-                GOP.Create(8, pos0 + Shooter.cw.goMuzzle.transform.right * 2.5f, ang0 + fv * 90f, vDir, Color.black, 128, 0);
+                if (Shooter.cw.goMuzzle != null)
+                    GOP.Create(8, pos0 + Shooter.cw.goMuzzle.transform.right * 2.5f, ang0 + fv * 90f, vDir, Color.black, 128, 0);
                 continue;
             }
             else
             {
                 float mindist = Vector3.Distance(pos0, bullethit.point);
-                if (mindist > 6f)
+                if (mindist > 6f && Shooter.cw.goMuzzle != null)
                     GOP.Create(8, pos0 + Shooter.cw.goMuzzle.transform.right * 2.5f, ang0 + fv * 90f, vDir, Color.black, (int)mindist - 5, 0);
             }
 
