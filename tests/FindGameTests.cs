@@ -48,7 +48,7 @@ public class FindGameTests
 		{
 			Task<string> a = Harness.ClientAsync(server, "j19a@test", Harness.Concat(OpenPlay, new[] { "click \"1x1\"",
 				"wait 2", "screen", "click \"НАЖМИТЕ ЧТОБЫ НАПИСАТЬ СООБЩЕНИЕ\"", "wait 0.2", "click 500 687",
-				"key Return", "type привет", "key Return", "wait 31", "screen" }));
+				"key Return", "type при", "hold LeftControl", "wait 0.2", "release LeftControl", "type вет", "key Return", "wait 31", "screen" }));
 			Task<string> b = Harness.ClientAsync(server, "j19b@test", Harness.Concat(OpenPlay, new[] { "click \"1x1\"",
 				"wait 2", "click \"L96\"", "wait 3", "screen", "wait 29", "screen" }));
 			Task.WaitAll(a, b);
@@ -56,7 +56,7 @@ public class FindGameTests
 			Assert.Contains("Player1", lobby);
 			Assert.Contains("Player2", lobby);
 			Assert.Contains(lobby, t => t == "29" || t == "28");
-			// the empty line sent nothing: the other side shows one chat line
+			// the empty line and the Control key sent nothing: the other side shows one chat line
 			var chat = Harness.Texts(Harness.Screen(b.Result, 0)).Where(t => t.Contains(" : </color>")).ToList();
 			Assert.Single(chat);
 			Assert.EndsWith("привет", chat[0]);

@@ -115,6 +115,7 @@ public class RuleTests
 
 			public void Connect()
 			{
+				if (lobby) ((MasterClient)c).CloseClient();
 				World.Invoke(c, "Connect");
 				Peer.Accept();
 			}
@@ -186,10 +187,12 @@ public class RuleTests
 			}
 		}
 
-		[Fact]
-		public void GameClientFramesANewConnectionFromItsFirstByteAfterAStop()
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void ANewConnectionIsFramedFromItsFirstByteAfterAStop(bool lobby)
 		{
-			using (Conn conn = new Conn(false))
+			using (Conn conn = new Conn(lobby))
 			{
 				conn.Peer.Send(Peer.Frame(99, Body(6), 2));
 				Thread.Sleep(200);
@@ -440,6 +443,59 @@ public class RuleTests
 		}
 
 		[Fact]
+		public void TwoPlayersDrawingOneWeaponInAFrameEachGetTheirOwnMuzzle()
+		{
+			World.Ensure();
+			PLC plc = PLC.cs;
+			try
+			{
+				foreach (int id in new[] { 6, 7 })
+				{
+					plc.Create(id, "p" + id, 1);
+					plc.UpdatePlayer(id, id - 6, 0, 100, 100, 0, 4, 5);
+					plc.SelectWeapon(id, 0);
+				}
+				foreach (int id in new[] { 6, 7 })
+				{
+					PlayerObject po = plc.GetPlayer(id).po;
+					Assert.Same(po.goPWeapon[0].transform, po.goMuzzle.transform.parent.parent);
+				}
+			}
+			finally
+			{
+				plc.Delete(6);
+				plc.Delete(7);
+			}
+		}
+
+		[Fact]
+		public void FootstepsOffAMeshOrOnAShortMaterialNameSoundConcrete()
+		{
+			World.Ensure();
+			GameObject box = new GameObject("rules-box"), ground = new GameObject("rules-ground");
+			try
+			{
+				box.transform.position = new Vector3(500, 0, 500);
+				box.AddComponent<BoxCollider>();
+				ground.transform.position = new Vector3(600, 0, 600);
+				Mesh quad = new Mesh();
+				quad.vertices = new[] { new Vector3(-1, 0, -1), new Vector3(-1, 0, 1), new Vector3(1, 0, 1), new Vector3(1, 0, -1) };
+				quad.triangles = new[] { 0, 1, 2, 0, 2, 3 };
+				ground.AddComponent<MeshCollider>().sharedMesh = quad;
+				ground.AddComponent<MeshRenderer>().sharedMaterials = new[] { new Material((Shader)null) { name = "ab" } };
+				Func<Vector3, int> surface = p => (int)World.Invoke(typeof(PlayerAudio), "GetMaterialDown", p);
+
+				Assert.Equal(0, surface(new Vector3(500, 0.55f, 500)));
+				Assert.Equal(0, surface(new Vector3(600, 0.05f, 600)));
+			}
+			finally
+			{
+				UnityEngine.Object.Destroy(box);
+				UnityEngine.Object.Destroy(ground);
+			}
+		}
+
+		[Fact]
 		public void AnExpiredPooledObjectOfTheSameClassIsReused()
 		{
 			World.Ensure();
@@ -554,6 +610,97 @@ public class RuleTests
 		}
 	}
 
+	/// <summary>Packets as the lobby and game servers send them, through the clients' own dispatch.</summary>
+	public class Connections
+	{
+		static byte[] Frame(int id, Action body)
+		{
+			NET.BEGIN_WRITE(245, (byte)id);
+			body();
+			NET.END_WRITE();
+			return NET.WRITE_DATA().Take(NET.WRITE_LEN()).ToArray();
+		}
+
+		[Fact]
+		public void AHandlerThatThrowsLeavesTheNextPacketsHandledOnce()
+		{
+			World.Ensure();
+			string keep = GUIMain.sInfo;
+			try
+			{
+				// A lobby player with a weapon id the client does not know, then the online count.
+				byte[] bad = Frame(4, () => { NET.WRITE_BYTE(1); NET.WRITE_LONG(7); NET.WRITE_STRING("x"); NET.WRITE_BYTE(0); NET.WRITE_BYTE(20); });
+				byte[] status = Frame(1, () => { NET.WRITE_LONG(42); NET.WRITE_SHORT(0); NET.WRITE_SHORT(0); NET.WRITE_SHORT(0); });
+				MasterClient.cs.AddMsg(bad, bad.Length);
+				MasterClient.cs.AddMsg(status, status.Length);
+				World.Frame();
+				Assert.Equal("ОНЛАЙН: 42", GUIMain.sInfo);
+				Assert.Empty((List<Packet>)World.Get(MasterClient.cs, "packetlist"));
+			}
+			finally
+			{
+				GUIMain.sInfo = keep;
+			}
+		}
+
+		[Fact]
+		public void ReconnectTakesTheTeamFromItsTeamByte()
+		{
+			World.Ensure();
+			Client keep = Client.cs;
+			int keepPort = Client.PORT, keepTeam = Controll.team;
+			string keepIp = Client.IP;
+			try
+			{
+				Client.cs = null; // the menu's connect stops before dialling
+				byte[] f = Frame(5, () => { NET.WRITE_LONG(0x0100007F); NET.WRITE_SHORT(0x3412); NET.WRITE_BYTE(0); NET.WRITE_BYTE(1); NET.WRITE_BYTE(10); NET.WRITE_BYTE(1); });
+				MasterClient.cs.AddMsg(f, f.Length);
+				World.Frame();
+				Assert.Equal(1, Controll.team);
+				Assert.Equal(0x1234, Client.PORT);
+			}
+			finally
+			{
+				Client.cs = keep;
+				Client.PORT = keepPort;
+				Client.IP = keepIp;
+				Controll.team = keepTeam;
+				HUDLoader.SetActive(false);
+				GUIMain.SetActiveCamera(true);
+			}
+		}
+
+		[Fact]
+		public void ScoreAndMatchEndApplyWithoutALocalPlayer()
+		{
+			World.Ensure();
+			int keep = PLC.cs.localID;
+			string keepExp = GUIResult.sExp;
+			try
+			{
+				PLC.cs.localID = -1;
+				HUD.cs.SetScoreName("", 0);
+				byte[] score = Frame(14, () => { NET.WRITE_BYTE(1); NET.WRITE_BYTE(0); NET.WRITE_BYTE(0); });
+				Client.cs.AddMsg(score, score.Length);
+				World.Frame();
+				Assert.Equal("ЗАХВАТ НЕ УДАЛСЯ", World.Get(HUD.cs, "scorenamemsg"));
+
+				byte[] end = Frame(25, () => { NET.WRITE_SHORT(120); NET.WRITE_SHORT(30); NET.WRITE_BYTE(0); });
+				Client.cs.AddMsg(end, end.Length);
+				World.Frame();
+				Assert.Equal("120", GUIResult.sExp);
+				Assert.True((float)World.Get(typeof(HUD), "tDevDropMenu") > 0);
+			}
+			finally
+			{
+				PLC.cs.localID = keep;
+				GUIResult.sExp = keepExp;
+				World.Set(typeof(HUD), "tDevDropMenu", 0f);
+				HUD.cs.SetScoreName("", 0);
+			}
+		}
+	}
+
 	public class Menus
 	{
 		[Fact]
@@ -582,6 +729,78 @@ public class RuleTests
 				World.Set(typeof(GUIName), "inEdit", false);
 				GUIName.SetActive(false);
 				Controll.playername = keep;
+			}
+		}
+
+		[Fact]
+		public void AWeaponViewLeavesTheObjectAsItFoundIt()
+		{
+			World.Ensure();
+			GameObject go = new GameObject("rules-view");
+			try
+			{
+				go.transform.position = new Vector3(5, 6, 7);
+				go.transform.eulerAngles = new Vector3(0, 30, 0);
+				go.SetActive(false);
+				GUI3D.Draw(new Rect(0, 0, 100, 100), go, Vector3.zero, new Vector3(0, 90, 0));
+				Assert.False(go.activeSelf);
+				Assert.Equal(new Vector3(5, 6, 7), go.transform.position);
+				Assert.Equal(30f, go.transform.eulerAngles.y, 3);
+			}
+			finally
+			{
+				UnityEngine.Object.Destroy(go);
+			}
+		}
+
+		[Fact]
+		public void MenuWithAnEmptySlotStillShowsThePreviewSoldier()
+		{
+			World.Ensure();
+			WeaponSet ws = GUIInv2.weaponset[GUIInv2.currclass];
+			WeaponInv keep = ws.special;
+			bool shown = (bool)World.Get(typeof(GUIMain), "show");
+			try
+			{
+				GUIMain.SetActive(false);
+				ws.special = null;
+				GUIMain.SetActive(true);
+				Assert.NotNull(PLC.cs.GetPlayer(0).po);
+			}
+			finally
+			{
+				ws.special = keep;
+				GUIMain.SetActive(false);
+				if (shown) GUIMain.SetActive(true);
+			}
+		}
+
+		[Fact]
+		public void ShopRowsHoldEveryCard()
+		{
+			World.Ensure();
+			bool[] keep = GUIInv.weapon.Select(w => w != null && w.purch).ToArray();
+			try
+			{
+				// Purchased cards of the profile screen, two a row, up to the last weapon.
+				foreach (WeaponInv w in GUIInv.weapon.Where(w => w != null)) w.purch = false;
+				GUIInv.weapon[14].purch = true;
+				GUIInv.SetActive(true);
+				Assert.Equal(1, GUIShop.hcount);
+				GUIInv.SetActive(false);
+
+				// The shop's first class filter: three cards take two rows.
+				GUIMain.cs.HideAll();
+				GUIShop.SetActive(true);
+				World.Frame();
+				World.Click(World.Centre(((Rect[])World.Get(GUIShop.cs, "rClass"))[1]));
+				Assert.Equal(2, GUIShop.hcount);
+			}
+			finally
+			{
+				for (int i = 0; i < keep.Length; i++) if (GUIInv.weapon[i] != null) GUIInv.weapon[i].purch = keep[i];
+				GUIInv.SetActive(false);
+				GUIShop.SetActive(false);
 			}
 		}
 
