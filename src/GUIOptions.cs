@@ -166,20 +166,20 @@ public class GUIOptions : MonoBehaviour
 
 	private void OnResize()
 	{
-		this.rBody = new Rect(0f, GUIM.YRES(154f), (float)Screen.width, GUIM.YRES(480f));
-		this.rLine = new Rect(this.rBody.x + GUIM.YRES(13f), this.rBody.y + GUIM.YRES(13f), (float)Screen.width - GUIM.YRES(79f), GUIM.YRES(41f));
-		this.rClose = new Rect((float)Screen.width - GUIM.YRES(54f), this.rLine.y, GUIM.YRES(41f), GUIM.YRES(41f));
+		this.rBody = new Rect(0f, GUIM.YRES(154f), Screen.width, GUIM.YRES(480f));
+		this.rLine = new Rect(this.rBody.x + GUIM.YRES(13f), this.rBody.y + GUIM.YRES(13f), Screen.width - GUIM.YRES(79f), GUIM.YRES(41f));
+		this.rClose = new Rect(Screen.width - GUIM.YRES(54f), this.rLine.y, GUIM.YRES(41f), GUIM.YRES(41f));
 		for (int i = 0; i < 4; i++)
 		{
-			this.rRow[i] = new Rect((float)Screen.width / 2f - GUIM.YRES(300f), this.rBody.y + GUIM.YRES(96f) + GUIM.YRES(70f) * (float)i, GUIM.YRES(600f), GUIM.YRES(32f));
-			this.rValue[i] = new Rect((float)Screen.width / 2f - GUIM.YRES(60f), this.rBody.y + GUIM.YRES(96f) + GUIM.YRES(70f) * (float)i, GUIM.YRES(40f), GUIM.YRES(32f));
-			this.rSlider[i] = new Rect((float)Screen.width / 2f - GUIM.YRES(16f), this.rBody.y + GUIM.YRES(96f) + GUIM.YRES(70f) * (float)i + GUIM.YRES(2f), GUIM.YRES(316f), GUIM.YRES(28f));
+			this.rRow[i] = new Rect(Screen.width / 2f - GUIM.YRES(300f), this.rBody.y + GUIM.YRES(96f) + GUIM.YRES(70f) * i, GUIM.YRES(600f), GUIM.YRES(32f));
+			this.rValue[i] = new Rect(Screen.width / 2f - GUIM.YRES(60f), this.rBody.y + GUIM.YRES(96f) + GUIM.YRES(70f) * i, GUIM.YRES(40f), GUIM.YRES(32f));
+			this.rSlider[i] = new Rect(Screen.width / 2f - GUIM.YRES(16f), this.rBody.y + GUIM.YRES(96f) + GUIM.YRES(70f) * i + GUIM.YRES(2f), GUIM.YRES(316f), GUIM.YRES(28f));
 		}
-		this.rButtons[0] = new Rect((float)Screen.width / 2f - GUIM.YRES(60f), this.rBody.y + GUIM.YRES(96f) + GUIM.YRES(70f) * 2f, GUIM.YRES(116f), GUIM.YRES(32f));
-		this.rButtons[1] = new Rect((float)Screen.width / 2f - GUIM.YRES(60f) + GUIM.YRES(122f), this.rBody.y + GUIM.YRES(96f) + GUIM.YRES(70f) * 2f, GUIM.YRES(116f), GUIM.YRES(32f));
-		this.rButtons[2] = new Rect((float)Screen.width / 2f - GUIM.YRES(60f) + GUIM.YRES(122f) * 2f, this.rBody.y + GUIM.YRES(96f) + GUIM.YRES(70f) * 2f, GUIM.YRES(116f), GUIM.YRES(32f));
-		this.rApply = new Rect((float)Screen.width / 2f + GUIM.YRES(300f) - GUIM.YRES(120f), this.rBody.y + this.rBody.height - GUIM.YRES(54f), GUIM.YRES(120f), GUIM.YRES(40f));
-		this.rCancel = new Rect((float)Screen.width / 2f + GUIM.YRES(300f) - GUIM.YRES(254f), this.rBody.y + this.rBody.height - GUIM.YRES(54f), GUIM.YRES(120f), GUIM.YRES(40f));
+		this.rButtons[0] = new Rect(Screen.width / 2f - GUIM.YRES(60f), this.rBody.y + GUIM.YRES(96f) + GUIM.YRES(70f) * 2f, GUIM.YRES(116f), GUIM.YRES(32f));
+		this.rButtons[1] = new Rect(Screen.width / 2f - GUIM.YRES(60f) + GUIM.YRES(122f), this.rBody.y + GUIM.YRES(96f) + GUIM.YRES(70f) * 2f, GUIM.YRES(116f), GUIM.YRES(32f));
+		this.rButtons[2] = new Rect(Screen.width / 2f - GUIM.YRES(60f) + GUIM.YRES(122f) * 2f, this.rBody.y + GUIM.YRES(96f) + GUIM.YRES(70f) * 2f, GUIM.YRES(116f), GUIM.YRES(32f));
+		this.rApply = new Rect(Screen.width / 2f + GUIM.YRES(300f) - GUIM.YRES(120f), this.rBody.y + this.rBody.height - GUIM.YRES(54f), GUIM.YRES(120f), GUIM.YRES(40f));
+		this.rCancel = new Rect(Screen.width / 2f + GUIM.YRES(300f) - GUIM.YRES(254f), this.rBody.y + this.rBody.height - GUIM.YRES(54f), GUIM.YRES(120f), GUIM.YRES(40f));
 	}
 
 	private void OnGUI()
@@ -217,15 +217,15 @@ public class GUIOptions : MonoBehaviour
 
 	private void DrawRestore()
 	{
-		float num = (float)Screen.width / 2f - GUIM.YRES(200f);
-		float num2 = GUIM.YRES(260f);
+		float x = Screen.width / 2f - GUIM.YRES(200f);
+		float y = GUIM.YRES(260f);
 		for (int i = 0; i < GUIOptions.items.Count; i++)
 		{
-			Rect rect = new Rect(num, num2, GUIM.YRES(400f), GUIM.YRES(80f));
-			GUI.DrawTexture(rect, this.tGray);
-			GUIM.DrawText(rect, "ЗАВЕРШИТЬ ПОКУПКУ\n" + GUIOptions.items[i].title, TextAnchor.MiddleCenter, BaseColor.Orange, 0, 16f, false);
-			num2 += GUIM.YRES(88f);
-			if (GUIM.HideButton(rect))
+			Rect rItem = new Rect(x, y, GUIM.YRES(400f), GUIM.YRES(80f));
+			GUI.DrawTexture(rItem, this.tGray);
+			GUIM.DrawText(rItem, "ЗАВЕРШИТЬ ПОКУПКУ\n" + GUIOptions.items[i].title, TextAnchor.MiddleCenter, BaseColor.Orange, 0, 16f, false);
+			y += GUIM.YRES(88f);
+			if (GUIM.HideButton(rItem))
 			{
 				Console.Log("MasterClient.cs.send_purchasegoogle " + GUIOptions.items[i].title);
 				MasterClient.cs.send_purchasegoogle(GUIOptions.items[i].title, GUIOptions.items[i].json);
@@ -258,16 +258,16 @@ public class GUIOptions : MonoBehaviour
 				GUIOptions.showhint = true;
 			}
 		}
-		Rect rect = new Rect((float)Screen.width / 2f - GUIM.YRES(150f), GUIM.YRES(520f), GUIM.YRES(300f), GUIM.YRES(32f));
-		GUI.DrawTexture(rect, this.tGray);
-		GUIM.DrawText(rect, "ВОССТАНОВИТЬ ПОКУПКИ", TextAnchor.MiddleCenter, BaseColor.Orange, 0, 16f, false);
-		if (GUIM.HideButton(rect))
+		Rect rRestore = new Rect(Screen.width / 2f - GUIM.YRES(150f), GUIM.YRES(520f), GUIM.YRES(300f), GUIM.YRES(32f));
+		GUI.DrawTexture(rRestore, this.tGray);
+		GUIM.DrawText(rRestore, "ВОССТАНОВИТЬ ПОКУПКИ", TextAnchor.MiddleCenter, BaseColor.Orange, 0, 16f, false);
+		if (GUIM.HideButton(rRestore))
 		{
 			GUIOptions.restoremode = true;
 		}
 		if (GUIOptions.showhint)
 		{
-			this.rLabel = new Rect(0f, GUIM.YRES(580f), (float)Screen.width, GUIM.YRES(32f));
+			this.rLabel = new Rect(0f, GUIM.YRES(580f), Screen.width, GUIM.YRES(32f));
 			GUIM.DrawText(this.rLabel, this.sSaved, TextAnchor.MiddleCenter, BaseColor.Yellow, 0, 16f, false);
 		}
 	}
@@ -279,12 +279,12 @@ public class GUIOptions : MonoBehaviour
 		GUI.DrawTexture(this.rSlider[id], this.tGray);
 		GUIM.DrawText(this.rValue[id], sv, TextAnchor.MiddleCenter, BaseColor.White, 0, 16f, false);
 		v = GUIM.DrawSlider(this.rSlider[id], 0f, maxv, v);
-		int num = (int)((v + 0.05f) * 10f);
-		float num2 = (float)num / 10f;
-		if (num2 != v)
+		int tenths = (int)((v + 0.05f) * 10f);
+		float rounded = tenths / 10f;
+		if (rounded != v)
 		{
-			v = num2;
-			sv = num2.ToString("0.0");
+			v = rounded;
+			sv = rounded.ToString("0.0");
 			GUIOptions.changed = true;
 			GUIOptions.showhint = false;
 			return;
