@@ -25,17 +25,17 @@ public class GUIPlay : MonoBehaviour
 	private void OnResize()
 	{
 		Debug.Log("GUIPlay.OnResize");
-		this.rBody = new Rect(0f, GUIM.YRES(154f), (float)Screen.width, GUIM.YRES(480f));
-		this.rLine = new Rect(this.rBody.x + GUIM.YRES(13f), this.rBody.y + GUIM.YRES(13f), (float)Screen.width - GUIM.YRES(79f), GUIM.YRES(41f));
-		this.rClose = new Rect((float)Screen.width - GUIM.YRES(54f), this.rLine.y, GUIM.YRES(41f), GUIM.YRES(41f));
-		int num = (int)GUIM.YRES(300f);
-		int num2 = (int)GUIM.YRES(140f);
-		int num3 = (int)GUIM.YRES(200f);
-		int num4 = (int)GUIM.YRES(10f);
-		this.rButton[0] = new Rect((float)Screen.width / 2f - ((float)num2 + (float)num4) * 1.5f, (float)num, (float)num2, (float)num3);
-		this.rButton[1] = new Rect(this.rButton[0].x + this.rButton[0].width + (float)num4, (float)num, (float)num2, (float)num3);
-		this.rButton[2] = new Rect(this.rButton[1].x + this.rButton[1].width + (float)num4, (float)num, (float)num2, (float)num3);
-		this.rButton[3] = new Rect(this.rButton[2].x + this.rButton[2].width + (float)num4, (float)num, (float)num2, (float)num3);
+		this.rBody = new Rect(0f, GUIM.YRES(154f), Screen.width, GUIM.YRES(480f));
+		this.rLine = new Rect(this.rBody.x + GUIM.YRES(13f), this.rBody.y + GUIM.YRES(13f), Screen.width - GUIM.YRES(79f), GUIM.YRES(41f));
+		this.rClose = new Rect(Screen.width - GUIM.YRES(54f), this.rLine.y, GUIM.YRES(41f), GUIM.YRES(41f));
+		int y = (int)GUIM.YRES(300f);
+		int width = (int)GUIM.YRES(140f);
+		int height = (int)GUIM.YRES(200f);
+		int gap = (int)GUIM.YRES(10f);
+		this.rButton[0] = new Rect(Screen.width / 2f - (width + gap) * 1.5f, y, width, height);
+		this.rButton[1] = new Rect(this.rButton[0].x + this.rButton[0].width + gap, y, width, height);
+		this.rButton[2] = new Rect(this.rButton[1].x + this.rButton[1].width + gap, y, width, height);
+		this.rButton[3] = new Rect(this.rButton[2].x + this.rButton[2].width + gap, y, width, height);
 	}
 
 	private void OnGUI()
@@ -54,12 +54,12 @@ public class GUIPlay : MonoBehaviour
 		}
 		if (GUIPlay.state == 1)
 		{
-			GUIM.DrawText(new Rect(0f, GUIM.YRES(320f), (float)Screen.width, GUIM.YRES(32f)), this.sGame, TextAnchor.MiddleCenter, BaseColor.Yellow, 0, 20f, true);
-			GUIM.DrawText(new Rect(0f, GUIM.YRES(360f), (float)Screen.width, GUIM.YRES(32f)), this.sFind, TextAnchor.MiddleCenter, BaseColor.White, 0, 20f, true);
-			Rect rect = new Rect((float)Screen.width / 2f - GUIM.YRES(100f), GUIM.YRES(460f), GUIM.YRES(200f), GUIM.YRES(40f));
-			GUI.DrawTexture(rect, this.tBlack);
-			GUIM.DrawText(rect, "ОТМЕНИТЬ ПОИСК", TextAnchor.MiddleCenter, BaseColor.White, 0, 16f, false);
-			if (GUIM.HideButton(rect))
+			GUIM.DrawText(new Rect(0f, GUIM.YRES(320f), Screen.width, GUIM.YRES(32f)), this.sGame, TextAnchor.MiddleCenter, BaseColor.Yellow, 0, 20f, true);
+			GUIM.DrawText(new Rect(0f, GUIM.YRES(360f), Screen.width, GUIM.YRES(32f)), this.sFind, TextAnchor.MiddleCenter, BaseColor.White, 0, 20f, true);
+			Rect rCancel = new Rect(Screen.width / 2f - GUIM.YRES(100f), GUIM.YRES(460f), GUIM.YRES(200f), GUIM.YRES(40f));
+			GUI.DrawTexture(rCancel, this.tBlack);
+			GUIM.DrawText(rCancel, "ОТМЕНИТЬ ПОИСК", TextAnchor.MiddleCenter, BaseColor.White, 0, 16f, false);
+			if (GUIM.HideButton(rCancel))
 			{
 				GUIPlay.state = 0;
 				MasterClient.cs.send_play(0, 0);
@@ -71,8 +71,7 @@ public class GUIPlay : MonoBehaviour
 	{
 		GUI.DrawTexture(this.rButton[id], this.tGray);
 		GUIM.DrawText(this.rButton[id], label, TextAnchor.MiddleCenter, BaseColor.White, 0, 16f, false);
-		bool flag = GUIM.HideButton(this.rButton[id]);
-		if (flag)
+		if (GUIM.HideButton(this.rButton[id]))
 		{
 			if (id == 0)
 			{
@@ -100,13 +99,7 @@ public class GUIPlay : MonoBehaviour
 	public void UpdateQueue(int qid, int count)
 	{
 		this.sGame = "ИГРА " + this.sLabel[qid];
-		this.sFind = string.Concat(new object[]
-		{
-			"ПОИСК ИГРОКОВ ",
-			count,
-			"/",
-			this.maxpl[qid]
-		});
+		this.sFind = "ПОИСК ИГРОКОВ " + count + "/" + this.maxpl[qid];
 	}
 
 	public static bool show = false;
