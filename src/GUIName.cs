@@ -73,14 +73,14 @@ public class GUIName : MonoBehaviour
 
 	private void OnResize()
 	{
-		this.rBody = new Rect(0f, GUIM.YRES(154f), (float)Screen.width, GUIM.YRES(480f));
-		this.rLine = new Rect(this.rBody.x + GUIM.YRES(13f), this.rBody.y + GUIM.YRES(13f), (float)Screen.width - GUIM.YRES(79f), GUIM.YRES(41f));
-		this.rClose = new Rect((float)Screen.width - GUIM.YRES(54f), this.rLine.y, GUIM.YRES(41f), GUIM.YRES(41f));
-		this.rEdit = new Rect((float)Screen.width / 2f - GUIM.YRES(120f), GUIM.YRES(280f), GUIM.YRES(240f), GUIM.YRES(40f));
-		this.rButton = new Rect((float)Screen.width / 2f - GUIM.YRES(90f), GUIM.YRES(400f), GUIM.YRES(180f), GUIM.YRES(40f));
-		this.rNameError = new Rect((float)Screen.width / 2f - GUIM.YRES(200f), GUIM.YRES(340f), GUIM.YRES(400f), GUIM.YRES(40f));
-		this.rApply = new Rect((float)Screen.width / 2f + GUIM.YRES(300f) - GUIM.YRES(120f), this.rBody.y + this.rBody.height - GUIM.YRES(54f), GUIM.YRES(120f), GUIM.YRES(40f));
-		this.rCancel = new Rect((float)Screen.width / 2f + GUIM.YRES(300f) - GUIM.YRES(254f), this.rBody.y + this.rBody.height - GUIM.YRES(54f), GUIM.YRES(120f), GUIM.YRES(40f));
+		this.rBody = new Rect(0f, GUIM.YRES(154f), Screen.width, GUIM.YRES(480f));
+		this.rLine = new Rect(this.rBody.x + GUIM.YRES(13f), this.rBody.y + GUIM.YRES(13f), Screen.width - GUIM.YRES(79f), GUIM.YRES(41f));
+		this.rClose = new Rect(Screen.width - GUIM.YRES(54f), this.rLine.y, GUIM.YRES(41f), GUIM.YRES(41f));
+		this.rEdit = new Rect(Screen.width / 2f - GUIM.YRES(120f), GUIM.YRES(280f), GUIM.YRES(240f), GUIM.YRES(40f));
+		this.rButton = new Rect(Screen.width / 2f - GUIM.YRES(90f), GUIM.YRES(400f), GUIM.YRES(180f), GUIM.YRES(40f));
+		this.rNameError = new Rect(Screen.width / 2f - GUIM.YRES(200f), GUIM.YRES(340f), GUIM.YRES(400f), GUIM.YRES(40f));
+		this.rApply = new Rect(Screen.width / 2f + GUIM.YRES(300f) - GUIM.YRES(120f), this.rBody.y + this.rBody.height - GUIM.YRES(54f), GUIM.YRES(120f), GUIM.YRES(40f));
+		this.rCancel = new Rect(Screen.width / 2f + GUIM.YRES(300f) - GUIM.YRES(254f), this.rBody.y + this.rBody.height - GUIM.YRES(54f), GUIM.YRES(120f), GUIM.YRES(40f));
 	}
 
 	private void Start()
