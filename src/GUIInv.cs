@@ -112,11 +112,11 @@ public class GUIInv : MonoBehaviour {
 	}
 	
 	void LoadEnd () {
-		tGray = TEX.GetTextureByName("gray") as Texture2D;
-		tBlack = TEX.GetTextureByName("black") as Texture2D;
-		tBlue = TEX.GetTextureByName("blue") as Texture2D;
-		tSBack = TEX.GetTextureByName("scoreback") as Texture2D;
-		tSLabel = TEX.GetTextureByName("scorelabel") as Texture2D;
+		tGray = TEX.GetTextureByName("gray");
+		tBlack = TEX.GetTextureByName("black");
+		tBlue = TEX.GetTextureByName("blue");
+		tSBack = TEX.GetTextureByName("scoreback");
+		tSLabel = TEX.GetTextureByName("scorelabel");
 		for (int a=0; a<21; a++) {
 			tProgress[a] = Resources.Load("GUI/progress/progress_circle_"+a) as Texture2D;
 		}
@@ -179,13 +179,13 @@ public class GUIInv : MonoBehaviour {
 		sStats[0] = (exp-baseexp).ToString();
 		sStats[1] = frags.ToString();
 		sStats[2] = deaths.ToString();
-		sStats[3] = gametotal==0 ? "0%" : ((float)gamewin/(float)gametotal*100).ToString("0.00")+"%";
+		sStats[3] = gametotal==0 ? "0%" : ((float)gamewin/gametotal*100).ToString("0.00")+"%";
 		sStats[4] = gametotal.ToString();
 		sStats[5] = level.ToString("0");
 		sStats[6] = (nextexp-baseexp).ToString();
-		sStats[7] = deaths==0 ? "0" : ((float)frags/(float)deaths).ToString("0.00");
+		sStats[7] = deaths==0 ? "0" : ((float)frags/deaths).ToString("0.00");
 		sStats[8] = exp.ToString();
-		progress = (int)((float)(exp-baseexp)/(float)(nextexp-baseexp)*20);
+		progress = (int)((float)(exp-baseexp)/(nextexp-baseexp)*20);
 		GUIInv.level = level;
 	}
 	

@@ -46,12 +46,12 @@ public class GUIInv2 : MonoBehaviour {
 	AudioClip pickup;
 	
 	void LoadEnd () {
-		tBlack = TEX.GetTextureByName("black") as Texture2D;
-		tWhite = TEX.GetTextureByName("white") as Texture2D;
-		tYellow = TEX.GetTextureByName("yellow") as Texture2D;
-		tBlue = TEX.GetTextureByName("lightblue") as Texture2D;
-		tSBack = TEX.GetTextureByName("scoreback") as Texture2D;
-		tSLabel = TEX.GetTextureByName("scorelabel") as Texture2D;
+		tBlack = TEX.GetTextureByName("black");
+		tWhite = TEX.GetTextureByName("white");
+		tYellow = TEX.GetTextureByName("yellow");
+		tBlue = TEX.GetTextureByName("lightblue");
+		tSBack = TEX.GetTextureByName("scoreback");
+		tSLabel = TEX.GetTextureByName("scorelabel");
 		tMoney = Resources.Load("GUI/money") as Texture2D;
 		tCrystal = Resources.Load("GUI/crystal") as Texture2D;
 		tPurch = Resources.Load("GUI/purchased_icon") as Texture2D;
@@ -101,8 +101,7 @@ public class GUIInv2 : MonoBehaviour {
 		}
 		GUIM.EndScrollView();
 		GUI.color = Color.white;
-		bool inside = GUIM.Contains(rScroll);
-		if (inside) {
+		if (GUIM.Contains(rScroll)) {
 			var v = new Vector2(Input.mousePosition.x,Screen.height-Input.mousePosition.y);
 			if (Input.GetMouseButton(0) && !startdrag) {
 				ystart = v.y;
