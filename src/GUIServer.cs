@@ -105,30 +105,28 @@ public class GUIServer : MonoBehaviour
 
         GUITop.cs.DrawMenu();
 
-        Rect r4 = new Rect(Screen.width / 2f - GUIM.YRES(200), GUIM.YRES(154), GUIM.YRES(400), GUIM.YRES(468f));
+        Rect rList = new Rect(Screen.width / 2f - GUIM.YRES(200), GUIM.YRES(154), GUIM.YRES(400), GUIM.YRES(468f));
         // Row pitch: a 50-unit row plus a 6-unit gap.
-        int sum = (int)GUIM.YRES(56f);
+        int pitch = (int)GUIM.YRES(56f);
 
-        rScroll = new Rect(r4.x, r4.y, GUIM.YRES(424), r4.height);
+        rScroll = new Rect(rList.x, rList.y, GUIM.YRES(424), rList.height);
         // Content height grows with the list, one pitch per server.
-        rScrollZone = new Rect(0, 0, 0, sum * server.Count);
+        rScrollZone = new Rect(0, 0, 0, pitch * server.Count);
 
 
         //servers
-        Rect r = new Rect(GUIM.YRES(3), GUIM.YRES(3), r4.width, GUIM.YRES(50));
+        Rect r = new Rect(GUIM.YRES(3), GUIM.YRES(3), rList.width, GUIM.YRES(50));
 
         GUIM.BeginScrollView(rScroll, scroll, rScrollZone);
         for (int i = 0; i < server.Count; i++)
         {
             DrawServer(i, r, server[i]);
 
-            r.y += sum;
+            r.y += pitch;
         }
         GUIM.EndScrollView();
 
-        bool v = GUIM.Contains(rScroll);
-
-        if (v)
+        if (GUIM.Contains(rScroll))
         {
             // Unity mouse y counts from the bottom, so it is flipped to match GUI rects.
             Vector2 vm = new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y);
@@ -173,27 +171,27 @@ public class GUIServer : MonoBehaviour
         DrawBack();
 
         //REFRESH
-        Rect r2 = new Rect(Screen.width / 2f - GUIM.YRES(480), GUIM.YRES(154), GUIM.YRES(180f), GUIM.YRES(48));
+        Rect rRefresh = new Rect(Screen.width / 2f - GUIM.YRES(480), GUIM.YRES(154), GUIM.YRES(180f), GUIM.YRES(48));
 
         // While locked, the button shows the seconds left with one decimal, such as 2.4.
         if (Time.time < timerefresh)
         {
-            GUI.DrawTexture(r2, tBlack);
-            GUIM.DrawText(r2, sRefresh + " " + (timerefresh - Time.time).ToString("0.0"),
+            GUI.DrawTexture(rRefresh, tBlack);
+            GUIM.DrawText(rRefresh, sRefresh + " " + (timerefresh - Time.time).ToString("0.0"),
                 TextAnchor.MiddleCenter, BaseColor.White, 0, 16f);
         }
         else
         {
             GUI.color = new Color(0, 0, 0, 0.5f);
-            GUI.DrawTexture(r2, tBlack);
+            GUI.DrawTexture(rRefresh, tBlack);
             GUI.color = Color.white;
-            GUIM.DrawText(r2, sRefresh,
+            GUIM.DrawText(rRefresh, sRefresh,
                 TextAnchor.MiddleCenter, BaseColor.White, 0, 16f);
         }
 
 
         // The time check keeps clicks during the countdown from sending another request.
-        if (GUIM.HideButton(r2) && Time.time > timerefresh)
+        if (GUIM.HideButton(rRefresh) && Time.time > timerefresh)
         {
             // Old entries go first; the list stays empty until new ones are added to server.
             server.Clear();
@@ -206,11 +204,11 @@ public class GUIServer : MonoBehaviour
         //CONNECT
         if (currserver != null)
         {
-            Rect r3 = new Rect(Screen.width / 2f + GUIM.YRES(300), Screen.height - GUIM.YRES(146), GUIM.YRES(200), GUIM.YRES(48));
-            GUI.DrawTexture(r3, tYellow);
-            GUIM.DrawText(r3, sConnect,
+            Rect rConnect = new Rect(Screen.width / 2f + GUIM.YRES(300), Screen.height - GUIM.YRES(146), GUIM.YRES(200), GUIM.YRES(48));
+            GUI.DrawTexture(rConnect, tYellow);
+            GUIM.DrawText(rConnect, sConnect,
                 TextAnchor.MiddleCenter, BaseColor.Black, 0, 16f);
-            if (GUIM.HideButton(r3))
+            if (GUIM.HideButton(rConnect))
             {
                 // Client.IP and Client.PORT are set before Connect so that the picked server is
                 // the one used.
@@ -237,19 +235,19 @@ public class GUIServer : MonoBehaviour
 
         // A ghost arrow slides left by up to 12 units and fades out as the phase grows, behind the
         // fixed black arrow.
-        Rect r3 = new Rect(Screen.width / 2f- GUIM.YRES(500) - 
+        Rect rGhost = new Rect(Screen.width / 2f- GUIM.YRES(500) - 
             GUIM.YRES(12) * backoffset, Screen.height - GUIM.YRES(146), GUIM.YRES(200), GUIM.YRES(48));
         GUI.color = new Color(0, 0, 0, 1 - backoffset);
-        GUI.DrawTexture(r3, tBack);
+        GUI.DrawTexture(rGhost, tBack);
 
-        Rect r7 = new Rect(Screen.width / 2f - GUIM.YRES(500), Screen.height - GUIM.YRES(146), GUIM.YRES(200), GUIM.YRES(48));
+        Rect rButton = new Rect(Screen.width / 2f - GUIM.YRES(500), Screen.height - GUIM.YRES(146), GUIM.YRES(200), GUIM.YRES(48));
         GUI.color = Color.black;
-        GUI.DrawTexture(r7, tBack);
+        GUI.DrawTexture(rButton, tBack);
 
         GUI.color = Color.white;
 
-        GUIM.DrawText(r7, sBack, TextAnchor.MiddleCenter, BaseColor.White, 0, 16f);
-        if (GUIM.HideButton(r7))
+        GUIM.DrawText(rButton, sBack, TextAnchor.MiddleCenter, BaseColor.White, 0, 16f);
+        if (GUIM.HideButton(rButton))
         {
             GUIMain.cs.HideAll();
             GUIMain.SetActive(true);
@@ -268,8 +266,7 @@ public class GUIServer : MonoBehaviour
 
         // Hovered rows are highlighted and a mouse release over one selects it; the selected row
         // keeps its highlight when not hovered.
-        bool v = GUIM.Contains(r);
-        if (v)
+        if (GUIM.Contains(r))
         {
             GUI.DrawTexture(r, tBlack);
             if (Input.GetMouseButtonUp(0))
