@@ -144,31 +144,31 @@ public class GUIResult : MonoBehaviour
 
         //=========================================================================================
         //REWARD
-        Rect r5 = new Rect(Screen.width / 2f - GUIM.YRES(493), Screen.height - GUIM.YRES(160), GUIM.YRES(140), GUIM.YRES(48));
-        GUI.DrawTexture(r5, tGray0);
-        GUIM.DrawText(r5, sReward, TextAnchor.MiddleCenter, BaseColor.White, 0, 16f);
+        Rect rReward = new Rect(Screen.width / 2f - GUIM.YRES(493), Screen.height - GUIM.YRES(160), GUIM.YRES(140), GUIM.YRES(48));
+        GUI.DrawTexture(rReward, tGray0);
+        GUIM.DrawText(rReward, sReward, TextAnchor.MiddleCenter, BaseColor.White, 0, 16f);
 
         //exp
-        Rect r6 = new Rect(r5.x + r5.width, r5.y, GUIM.YRES(786) - r5.width, r5.height);
-        GUI.DrawTexture(r6, tGray1);
+        Rect rRewardBar = new Rect(rReward.x + rReward.width, rReward.y, GUIM.YRES(786) - rReward.width, rReward.height);
+        GUI.DrawTexture(rRewardBar, tGray1);
 
-        Rect r7 = new Rect(r5.x + r5.width + GUIM.YRES(8), r5.y, GUIM.YRES(64), GUIM.YRES(48));
-        GUIM.DrawText(r7, sExp, TextAnchor.MiddleCenter, BaseColor.Yellow, 0, 24f);
+        Rect rExp = new Rect(rReward.x + rReward.width + GUIM.YRES(8), rReward.y, GUIM.YRES(64), GUIM.YRES(48));
+        GUIM.DrawText(rExp, sExp, TextAnchor.MiddleCenter, BaseColor.Yellow, 0, 24f);
 
-        Rect r8 = new Rect(r7.x + r7.width, r7.y + GUIM.YRES(8), GUIM.YRES(32), GUIM.YRES(32));
-        GUI.DrawTexture(r8, tExp);
+        Rect rExpIcon = new Rect(rExp.x + rExp.width, rExp.y + GUIM.YRES(8), GUIM.YRES(32), GUIM.YRES(32));
+        GUI.DrawTexture(rExpIcon, tExp);
 
         //gold
-        Rect r7_1 = new Rect(r5.x + r5.width + GUIM.YRES(110), r5.y, GUIM.YRES(64), GUIM.YRES(48));
-        GUIM.DrawText(r7_1, sGold, TextAnchor.MiddleCenter, BaseColor.Yellow, 0, 24f);
+        Rect rGold = new Rect(rReward.x + rReward.width + GUIM.YRES(110), rReward.y, GUIM.YRES(64), GUIM.YRES(48));
+        GUIM.DrawText(rGold, sGold, TextAnchor.MiddleCenter, BaseColor.Yellow, 0, 24f);
 
-        Rect r8_1 = new Rect(r7_1.x + r7_1.width, r7_1.y + GUIM.YRES(8), GUIM.YRES(32), GUIM.YRES(32));
-        GUI.DrawTexture(r8_1, tGold);
+        Rect rGoldIcon = new Rect(rGold.x + rGold.width, rGold.y + GUIM.YRES(8), GUIM.YRES(32), GUIM.YRES(32));
+        GUI.DrawTexture(rGoldIcon, tGold);
 
         //=========================================================================================
         //CONTINUE PLAY
-        Rect r2 = new Rect(Screen.width / 2f + GUIM.YRES(273), Screen.height - GUIM.YRES(160), GUIM.YRES(220), GUIM.YRES(48));
-        GUI.DrawTexture(r2, tYellow);
+        Rect rContinue = new Rect(Screen.width / 2f + GUIM.YRES(273), Screen.height - GUIM.YRES(160), GUIM.YRES(220), GUIM.YRES(48));
+        GUI.DrawTexture(rContinue, tYellow);
 
         // Every 3.5 seconds the sheen restarts at 0.75; each repaint then subtracts deltaTime,
         // so after about 1.5 seconds it passes -0.75 and the button stays plain until the next
@@ -182,16 +182,16 @@ public class GUIResult : MonoBehaviour
         if (slidex > -0.75f)
         {
             if (Event.current.type == EventType.Repaint) slidex -= Time.deltaTime;
-            Rect r3 = new Rect(slidex, 0, 1f, 1f);
+            Rect rSlide = new Rect(slidex, 0, 1f, 1f);
             // Slightly transparent so the yellow shows through; the color is reset afterwards so
             // later draws are not tinted.
             GUI.color = new Color(1, 1, 1, 0.9f);
-            GUI.DrawTextureWithTexCoords(r2, tSlide, r3);
+            GUI.DrawTextureWithTexCoords(rContinue, tSlide, rSlide);
             GUI.color = Color.white;
         }
 
-        GUIM.DrawText(r2, sContinuePlay, TextAnchor.MiddleCenter, BaseColor.Black, 0, 16f);
-        if (GUIM.HideButton(r2))
+        GUIM.DrawText(rContinue, sContinuePlay, TextAnchor.MiddleCenter, BaseColor.Black, 0, 16f);
+        if (GUIM.HideButton(rContinue))
         {
             // Leaves the match, brings back the main menu with the score name cleared, then
             // Connect starts a new connection.
@@ -205,10 +205,10 @@ public class GUIResult : MonoBehaviour
         }
 
         //EXIT TO MENU
-        Rect r4 = new Rect(Screen.width / 2f + GUIM.YRES(109), Screen.height - GUIM.YRES(160), GUIM.YRES(160), GUIM.YRES(48));
-        GUI.DrawTexture(r4, tRed);
-        GUIM.DrawText(r4, sExitToMenu, TextAnchor.MiddleCenter, BaseColor.White, 0, 16f);
-        if (GUIM.HideButton(r4))
+        Rect rExit = new Rect(Screen.width / 2f + GUIM.YRES(109), Screen.height - GUIM.YRES(160), GUIM.YRES(160), GUIM.YRES(48));
+        GUI.DrawTexture(rExit, tRed);
+        GUIM.DrawText(rExit, sExitToMenu, TextAnchor.MiddleCenter, BaseColor.White, 0, 16f);
+        if (GUIM.HideButton(rExit))
         {
             // Same return to the menu as Continue Play, but without DropMenu or a new connection.
             GUIMain.cs.HideAll();
