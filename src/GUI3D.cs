@@ -40,21 +40,21 @@ public class GUI3D : MonoBehaviour
       1-(r.y+r.height+GUIM.offsety-GUIM.offsety2)/Screen.height,
       r.width/Screen.width,
       r.height/Screen.height);
-    bool b = go.activeSelf;
-    Vector3 p = go.transform.position;
-    Vector3 r2 = go.transform.eulerAngles;
+    bool wasActive = go.activeSelf;
+    Vector3 oldPos = go.transform.position;
+    Vector3 oldRot = go.transform.eulerAngles;
     go.SetActive(true);
     go.transform.position = pos;
     go.transform.eulerAngles = rot;
     if(fx==1)
     {
-      Renderer[] rs = go.GetComponentsInChildren<Renderer>();
-      if(Time.time<tStart+0.1) foreach(Renderer r2d in rs) r2d.material.SetColor("_Color", Color.black);
-      else foreach(Renderer r2d in rs) r2d.material.SetColor("_Color", Color.white);
+      Renderer[] renderers = go.GetComponentsInChildren<Renderer>();
+      if(Time.time<tStart+0.1) foreach(Renderer rend in renderers) rend.material.SetColor("_Color", Color.black);
+      else foreach(Renderer rend in renderers) rend.material.SetColor("_Color", Color.white);
     }
     csCam.Render();
-    go.SetActive(b);
-    go.transform.position = p;
-    go.transform.eulerAngles = r2;
+    go.SetActive(wasActive);
+    go.transform.position = oldPos;
+    go.transform.eulerAngles = oldRot;
   }
 }
