@@ -228,14 +228,14 @@ public static void SetActive(bool v){
     public static bool hidegui=false;
 
 	void OnResize(){
-        float a = GUIM.YRES(300f);
-        rLogoBack = new Rect((Screen.width - a) / 2f, 0f, a, GUIM.YRES(100f));
+        float backWidth = GUIM.YRES(300f);
+        rLogoBack = new Rect((Screen.width - backWidth) / 2f, 0f, backWidth, GUIM.YRES(100f));
         rLogoLeft = new Rect(rLogoBack.x - GUIM.YRES(32f), GUIM.YRES(68f), GUIM.YRES(32f), GUIM.YRES(32f));
         rLogoRight = new Rect(rLogoBack.x + rLogoBack.width , GUIM.YRES(68f), GUIM.YRES(32f), GUIM.YRES(32f));
 
 
-        float r = GUIM.YRES(320f);
-        rLogo = new Rect((Screen.width - r) / 2f, GUIM.YRES(14f), r, GUIM.YRES(80f));
+        float logoWidth = GUIM.YRES(320f);
+        rLogo = new Rect((Screen.width - logoWidth) / 2f, GUIM.YRES(14f), logoWidth, GUIM.YRES(80f));
 
 
 
@@ -296,8 +296,8 @@ public static void SetActive(bool v){
     }
 
 	void DrawServers(){
-		Rect r0=new Rect(Screen.width/2f-GUIM.YRES(100),GUIM.YRES(110f),GUIM.YRES(200f),GUIM.YRES(64f));
-		GUI.DrawTexture(r0,tYellow);
+		Rect rFind=new Rect(Screen.width/2f-GUIM.YRES(100),GUIM.YRES(110f),GUIM.YRES(200f),GUIM.YRES(64f));
+		GUI.DrawTexture(rFind,tYellow);
 
 
 
@@ -309,29 +309,29 @@ public static void SetActive(bool v){
 			if(Event.current.type==EventType.Repaint)slidex-=Time.deltaTime;
 			Rect rs=new Rect(slidex,0,1f,1f);
 			GUI.color=new Color(1f, 1f, 1f, 0.9f);
-			GUI.DrawTextureWithTexCoords(r0,tSlide,rs);
+			GUI.DrawTextureWithTexCoords(rFind,tSlide,rs);
 			GUI.color=Color.white;
 		}
 
-		GUIM.DrawText(r0, sFindGame, TextAnchor.MiddleCenter, BaseColor.Black,0,16,false);
-		if(GUIM.HideButton(r0)){
+		GUIM.DrawText(rFind, sFindGame, TextAnchor.MiddleCenter, BaseColor.Black,0,16,false);
+		if(GUIM.HideButton(rFind)){
 			HideAll();
             GUIServer.SetActive(true);
             MasterClient.cs.send_list();
 		}
 
-		Rect r1=new Rect(r0.x-GUIM.YRES(112),r0.y,GUIM.YRES(64),GUIM.YRES(64));
-		GUI.DrawTexture(r1,tMenu_stats);
-        if (GUIM.HideButton(r1)){
+		Rect rStats=new Rect(rFind.x-GUIM.YRES(112),rFind.y,GUIM.YRES(64),GUIM.YRES(64));
+		GUI.DrawTexture(rStats,tMenu_stats);
+        if (GUIM.HideButton(rStats)){
             HideAll();
             GUIStats.SetActive(true);
 			
 
 
         }
-        Rect r2 = new Rect(r0.x - GUIM.YRES(202), r0.y, GUIM.YRES(64), GUIM.YRES(64));
-        GUI.DrawTexture(r2, tMenu_top);
-        if (GUIM.HideButton(r2))
+        Rect rRank = new Rect(rFind.x - GUIM.YRES(202), rFind.y, GUIM.YRES(64), GUIM.YRES(64));
+        GUI.DrawTexture(rRank, tMenu_top);
+        if (GUIM.HideButton(rRank))
         {
             HideAll();
             GUIRank.SetActive(true);
@@ -495,14 +495,14 @@ public static void SetActive(bool v){
 
 	void DrawAuth(){
 		
-		Rect r2=new Rect(0,0,Screen.height*2,Screen.height);
-		r2.center=new Vector2(Screen.width,Screen.height)/2f;
-		GUI.DrawTexture(r2,tLoader);
+		Rect rLoader=new Rect(0,0,Screen.height*2,Screen.height);
+		rLoader.center=new Vector2(Screen.width,Screen.height)/2f;
+		GUI.DrawTexture(rLoader,tLoader);
 
 
 
-		Rect r3=new Rect(0, GUIM.YRES(336),Screen.width,GUIM.YRES(40));
-		GUIM.DrawText(r3, sAuth, TextAnchor.MiddleCenter, BaseColor.White,0,16,false);
+		Rect rAuth=new Rect(0, GUIM.YRES(336),Screen.width,GUIM.YRES(40));
+		GUIM.DrawText(rAuth, sAuth, TextAnchor.MiddleCenter, BaseColor.White,0,16,false);
 	
 	}//DrawAuth
 
