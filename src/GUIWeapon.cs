@@ -52,42 +52,42 @@ public class GUIWeapon : MonoBehaviour
 	static GameObject go = null;
 	static WeaponInv wpn=null;
 
-	Color a = new Color(1,1,1,0.5f);
+	Color cArrow = new Color(1,1,1,0.5f);
 	public static void CreateView(WeaponInv w)
 	{
 		wpn=null;
 		go=null;
 		wpn=w;
-		GameObject v = CLoader.LoadGameObject("weapon_"+w.weaponname.ToLower());
+		GameObject prefab = CLoader.LoadGameObject("weapon_"+w.weaponname.ToLower());
 		
-		if(v==null)
+		if(prefab==null)
 		{
 			string[] parts = w.weaponname.Split(' ');
 			string first=parts[0].ToLower();
-			v = CLoader.LoadGameObject("weapon_"+first);
+			prefab = CLoader.LoadGameObject("weapon_"+first);
 		}
 		Debug.Log("CreateView weapon_"+w.weaponname);
-		if(v==null)
+		if(prefab==null)
 		{
 			return;
 		}
 		
-		GameObject main = (GameObject)GameObject.Instantiate(v);
+		GameObject main = (GameObject)GameObject.Instantiate(prefab);
 		main.name="view_weapon_"+Time.time;
-		GameObject t = GameObject.Find( main.name+"/MeshGun/Gun");
-		if(t==null)
+		GameObject mesh = GameObject.Find( main.name+"/MeshGun/Gun");
+		if(mesh==null)
 		{
-			t = GameObject.Find( main.name+"/MeshGun/Grenade");
-			SkinnedMeshRenderer sm = t.GetComponent<SkinnedMeshRenderer>();
+			mesh = GameObject.Find( main.name+"/MeshGun/Grenade");
+			SkinnedMeshRenderer sm = mesh.GetComponent<SkinnedMeshRenderer>();
 			Bounds b = sm.localBounds;
 			b.size=new Vector3(10,10,10);
 			sm.localBounds=b;
 		}
-		t.layer=9;
-		GameObject obj = GameObject.Find( main.name+"/MeshGun/Butt");
-		if(obj!=null)
+		mesh.layer=9;
+		GameObject butt = GameObject.Find( main.name+"/MeshGun/Butt");
+		if(butt!=null)
 		{
-			obj.layer=9;
+			butt.layer=9;
 		}
 		go = new GameObject("view_main_weapon_"+Time.time);
 		go.transform.position=Vector3.zero;
@@ -96,9 +96,9 @@ public class GUIWeapon : MonoBehaviour
 		main.transform.eulerAngles=wpn.rot;
 		
 		go.transform.position = new Vector3(0,0,wpn.pos.z);
-		Animation a = main.GetComponent<Animation>();
-		AnimationState s = a["draw"];
-		s.speed=1000;
+		Animation anim = main.GetComponent<Animation>();
+		AnimationState draw = anim["draw"];
+		draw.speed=1000;
 	}
 
 	void LoadEnd()
@@ -127,15 +127,15 @@ public class GUIWeapon : MonoBehaviour
 		if(Event.current.type==EventType.Repaint)backoffset+=Time.deltaTime*0.75f;
 		if(backoffset>1)
 			backoffset=0;
-		Rect br = new Rect(Screen.width/2f-GUIM.YRES(300+200)-GUIM.YRES(12)*backoffset,Screen.height-GUIM.YRES(200),GUIM.YRES(200),GUIM.YRES(48));
+		Rect rGhost = new Rect(Screen.width/2f-GUIM.YRES(300+200)-GUIM.YRES(12)*backoffset,Screen.height-GUIM.YRES(200),GUIM.YRES(200),GUIM.YRES(48));
 		GUI.color = new Color(0,0,0,1-backoffset);
-		GUI.DrawTexture(br,tBack);
-		Rect b = new Rect(Screen.width/2f-GUIM.YRES(300+200),Screen.height-GUIM.YRES(200),GUIM.YRES(200),GUIM.YRES(48));
+		GUI.DrawTexture(rGhost,tBack);
+		Rect rBack = new Rect(Screen.width/2f-GUIM.YRES(300+200),Screen.height-GUIM.YRES(200),GUIM.YRES(200),GUIM.YRES(48));
 		GUI.color = Color.black;
-		GUI.DrawTexture(b,tBack);
+		GUI.DrawTexture(rBack,tBack);
 		GUI.color = Color.white;
-		GUIM.DrawText(b,sBack,TextAnchor.MiddleCenter,BaseColor.White,0,16f);
-		if(GUIM.HideButton(b))
+		GUIM.DrawText(rBack,sBack,TextAnchor.MiddleCenter,BaseColor.White,0,16f);
+		if(GUIM.HideButton(rBack))
 		{
 			SetActive(false);
 			GUIMain.SetActive(true);
@@ -151,8 +151,8 @@ public class GUIWeapon : MonoBehaviour
 		Rect rr = new Rect(Screen.width/2f-GUIM.YRES(100),GUIM.YRES(140),GUIM.YRES(200),GUIM.YRES(40));		
 		GUIM.DrawText(rr,wpn.weaponname,TextAnchor.MiddleCenter,BaseColor.White,0,28f);
 		
-		float si = GUIM.CalcSize(GUIMain.sClass[wpn.classid],0,14).x;
-		Rect rcl = new Rect(Screen.width/2f-((int)si/2)+GUIM.YRES(10),rr.y+GUIM.YRES(32),rr.width,GUIM.YRES(32));
+		float classWidth = GUIM.CalcSize(GUIMain.sClass[wpn.classid],0,14).x;
+		Rect rcl = new Rect(Screen.width/2f-((int)classWidth/2)+GUIM.YRES(10),rr.y+GUIM.YRES(32),rr.width,GUIM.YRES(32));
 		Rect rim = new Rect(rcl.x-GUIM.YRES(20),rr.y+GUIM.YRES(32+7),GUIM.YRES(16),GUIM.YRES(16));
 		GUIM.DrawText(rcl,GUIMain.sClass[wpn.classid],TextAnchor.MiddleLeft,BaseColor.White,0,14);
 		if(GUILobby.tClass[wpn.classid]!=null)
@@ -164,7 +164,7 @@ public class GUIWeapon : MonoBehaviour
 
 		Rect rrl = new Rect(Screen.width/2f-GUIM.YRES(100),Screen.height-GUIM.YRES(200+10),GUIM.YRES(64),GUIM.YRES(64));
 		Rect rrr = new Rect(Screen.width/2f+GUIM.YRES(36),Screen.height-GUIM.YRES(200+10),GUIM.YRES(64),GUIM.YRES(64));
-		GUI.color=a;
+		GUI.color=cArrow;
 		GUI.DrawTexture(rrl,tArrowLeft);
 		GUI.DrawTexture(rrr,tArrowRight);
 		GUI.color=Color.white;
