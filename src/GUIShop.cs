@@ -187,11 +187,11 @@ public class GUIShop : MonoBehaviour {
         }
         GUIM.EndScrollView();
 
-        float h = GUI.skin.verticalScrollbar.fixedWidth;
+        float scrollbarWidth = GUI.skin.verticalScrollbar.fixedWidth;
         GUI.skin.verticalScrollbar.fixedWidth = rCenterBody.width;
         scroll = GUIM.BeginScrollView (rScroll, scroll, rScrollZone);
         GUIM.EndScrollView();
-        GUI.skin.verticalScrollbar.fixedWidth = h;
+        GUI.skin.verticalScrollbar.fixedWidth = scrollbarWidth;
     }
 
     void DrawButton (int id, string label) {
@@ -225,49 +225,49 @@ public class GUIShop : MonoBehaviour {
 
     void DrawWeapon (Rect r, GameClass.WeaponInv w) {
         GUI.DrawTexture(r, tSLabel);
-        Rect r1 = new Rect(
+        Rect rImage = new Rect(
         r.x + GUIM.YRES(13), r.y + GUIM.YRES(13),
         r.width - GUIM.YRES(26), r.height - GUIM.YRES(80));
-        GUI.DrawTexture(r1, tSBack);
+        GUI.DrawTexture(rImage, tSBack);
 
         GUIM.DrawText(new Rect(r.x + GUIM.YRES(20), r.y + GUIM.YRES(13), 
         GUIM.YRES(128), GUIM.YRES(32)), w.weaponname, TextAnchor.MiddleLeft,
         BaseColor.White, 0, 16, false);
 
         if (w.img != null)
-            GUI.DrawTexture (new Rect (r1.x, r1.y, r1.width, r1.width / 2),
+            GUI.DrawTexture (new Rect (rImage.x, rImage.y, rImage.width, rImage.width / 2),
             w.img);
 
-        Rect r2 = new Rect (r.x + GUIM.YRES(20), r.y + r.height - GUIM.YRES(58),
+        Rect rCoinIcon = new Rect (r.x + GUIM.YRES(20), r.y + r.height - GUIM.YRES(58),
         GUIM.YRES(20), GUIM.YRES(20));
-        Rect r3 = new Rect (r.x + GUIM.YRES(20), r.y + r.height - GUIM.YRES(28),
+        Rect rCrystalIcon = new Rect (r.x + GUIM.YRES(20), r.y + r.height - GUIM.YRES(28),
         GUIM.YRES(20), GUIM.YRES(20));
-        Rect r4 = new Rect (r.x + GUIM.YRES(50), r.y + r.height - GUIM.YRES(58),
+        Rect rCoin = new Rect (r.x + GUIM.YRES(50), r.y + r.height - GUIM.YRES(58),
         GUIM.YRES(20), GUIM.YRES(20));
-        Rect r5 = new Rect (r.x + GUIM.YRES(50), r.y + r.height - GUIM.YRES(28),
+        Rect rCrystal = new Rect (r.x + GUIM.YRES(50), r.y + r.height - GUIM.YRES(28),
         GUIM.YRES(20), GUIM.YRES(20));
-        Rect r6 = new Rect (r.x + r.width - GUIM.YRES(160), 
+        Rect rButton = new Rect (r.x + r.width - GUIM.YRES(160), 
         r.y + r.height - GUIM.YRES(54), GUIM.YRES(147), GUIM.YRES(41));
-        Rect r7 = new Rect (r1.x + r1.width - GUIM.YRES(40),
-        r1.y + r1.height - GUIM.YRES(40), GUIM.YRES(32), GUIM.YRES(32));
+        Rect rPurch = new Rect (rImage.x + rImage.width - GUIM.YRES(40),
+        rImage.y + rImage.height - GUIM.YRES(40), GUIM.YRES(32), GUIM.YRES(32));
 
-        GUI.DrawTexture (r6, tBlue);
+        GUI.DrawTexture (rButton, tBlue);
         if (w.purch) {
-            GUI.DrawTexture (r7, tPurch);
-            GUIM.DrawText(r6, sView, TextAnchor.MiddleCenter,
+            GUI.DrawTexture (rPurch, tPurch);
+            GUIM.DrawText(rButton, sView, TextAnchor.MiddleCenter,
         BaseColor.White, 0, 16, false);
         } else {
-            GUI.DrawTexture (r2, tMoney);
-            GUI.DrawTexture (r3, tCrystal);
-            GUIM.DrawText(r4, w.sCoin, TextAnchor.MiddleLeft,
+            GUI.DrawTexture (rCoinIcon, tMoney);
+            GUI.DrawTexture (rCrystalIcon, tCrystal);
+            GUIM.DrawText(rCoin, w.sCoin, TextAnchor.MiddleLeft,
             BaseColor.White, 0, 16, false);
-            GUIM.DrawText(r5, w.sCrystal, TextAnchor.MiddleLeft,
+            GUIM.DrawText(rCrystal, w.sCrystal, TextAnchor.MiddleLeft,
             BaseColor.White, 0, 16, false);
-            GUIM.DrawText(r6, sBuy, TextAnchor.MiddleCenter,
+            GUIM.DrawText(rButton, sBuy, TextAnchor.MiddleCenter,
             BaseColor.White, 0, 16, false);
         }
 
-        if (GUIM.HideButton(r6)) {
+        if (GUIM.HideButton(rButton)) {
             SetActive(false);
             GUIInv.SetActive(false);
             GUIWeapon.CreateView(w);
