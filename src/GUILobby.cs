@@ -51,8 +51,8 @@ public class GUILobby : MonoBehaviour
 	static Rect[] rChatLine;
 	static string sEdit = string.Empty;
 	static bool showchatedit = false;
-	static Color a1 = new Color (0, 0, 0, 0.25f);
-	static Color a2 = new Color (0, 0, 0, 0.5f);
+	static Color cShade = new Color (0, 0, 0, 0.25f);
+	static Color cShadeDark = new Color (0, 0, 0, 0.5f);
 
 	void Awake()
 	{
@@ -198,18 +198,18 @@ public class GUILobby : MonoBehaviour
 			rPlayer [i+5] = new Rect (Screen.width / 2f + u + v * i, y, h, h);
 		}
 
-		int k = 4;
-		int z = 0;
+		int redSlot = 4;
+		int blueCount = 0;
 		for (int i = 0; i < pl.Count; i++) {
 			if (pl[i].team == 0)
 			{
-				DrawPlayer (rPlayer [k], pl[i].playername, pl[i].classid);
-				k--;
+				DrawPlayer (rPlayer [redSlot], pl[i].playername, pl[i].classid);
+				redSlot--;
 			}
 			else if (pl[i].team == 1)
 			{
-				DrawPlayer (rPlayer [5 + z], pl[i].playername, pl[i].classid);
-				z++;
+				DrawPlayer (rPlayer [5 + blueCount], pl[i].playername, pl[i].classid);
+				blueCount++;
 			}
 		}
 	}
@@ -310,23 +310,23 @@ public class GUILobby : MonoBehaviour
 
 		int max = 4;
 		float l2 = max / 2f;
-		int c2 = 0;
+		int count = 0;
 		for (int i = 0; i < GUIInv.weapon.Length; i++) {
 			if (GUIInv.weapon [i] == null)
 				continue;
-			GameClass.WeaponInv w2 = GUIInv.weapon[i];
-			if (w2.purch == false)
+			GameClass.WeaponInv weapon = GUIInv.weapon[i];
+			if (weapon.purch == false)
 				continue;
-			if (w2.classid >= 5)
+			if (weapon.classid >= 5)
 				continue;
-			if (selectclass >= 0 && w2.classid != selectclass)
+			if (selectclass >= 0 && weapon.classid != selectclass)
 				continue;
 			
-			rWeapon[c2] = new Rect (Screen.width / 2f - s2 * l2 + d2 / 2f + s2 * c2, rButton[0].y + rButton[0].height + GUIM.YRES(8), w, h);
-			DrawWeapon (i, rWeapon [c2], GUIInv.weapon[i]);
-			c2++;
+			rWeapon[count] = new Rect (Screen.width / 2f - s2 * l2 + d2 / 2f + s2 * count, rButton[0].y + rButton[0].height + GUIM.YRES(8), w, h);
+			DrawWeapon (i, rWeapon [count], GUIInv.weapon[i]);
+			count++;
 
-			if (c2 >= 4)
+			if (count >= 4)
 				break;
 		}
 	}
@@ -346,8 +346,8 @@ public class GUILobby : MonoBehaviour
 		}
 
 		if (GUIM.Contains (rButton [i])) {
-			Rect r22 = new Rect(rButton[i].x, rButton[i].y - GUIM.YRES(3), rButton[i].width, rButton[i].height);
-			GUI.DrawTexture (r22, tClass [i]);
+			Rect rRaised = new Rect(rButton[i].x, rButton[i].y - GUIM.YRES(3), rButton[i].width, rButton[i].height);
+			GUI.DrawTexture (rRaised, tClass [i]);
 		} else {
 			GUI.DrawTexture (rButton[i], tClass [i]);
 		}
@@ -355,7 +355,7 @@ public class GUILobby : MonoBehaviour
 
 	public void DrawWeapon(int i, Rect r, GameClass.WeaponInv w)
 	{
-		GUI.color = GUIM.Contains (r) ? a2 : a1;
+		GUI.color = GUIM.Contains (r) ? cShadeDark : cShade;
 		GUI.DrawTexture (r, tBlack);
 		GUI.color = Color.white;
 		GUI.DrawTexture (new Rect (r.x, r.y, r.width, r.height - GUIM.YRES (24)), w.img);
@@ -388,7 +388,7 @@ public class GUILobby : MonoBehaviour
 
 	void DrawChat()
 	{
-		GUI.color = a1;
+		GUI.color = cShade;
 		GUI.DrawTexture (rChat, tBlack);
 		GUI.color = Color.white;
 
@@ -400,7 +400,7 @@ public class GUILobby : MonoBehaviour
 	void DrawChatEdit()
 	{
 		if (showchatedit == false) {
-			GUI.color = a2;
+			GUI.color = cShadeDark;
 			GUI.DrawTexture (rEdit, tBlack);
 			GUI.color = Color.white;
 			GUIM.DrawText (rEdit, "НАЖМИТЕ ЧТОБЫ НАПИСАТЬ СООБЩЕНИЕ", TextAnchor.MiddleCenter, BaseColor.LightGray2, 0, 14, false);
@@ -427,7 +427,7 @@ public class GUILobby : MonoBehaviour
 			}
 		}
 
-		GUI.color = a2;
+		GUI.color = cShadeDark;
 		GUI.DrawTexture (rEdit, tBlack);
 		GUI.color = Color.white;
 		GUIM.DrawEdit (rEditText, ref sEdit, TextAnchor.MiddleLeft, BaseColor.White, 0, 14, false);
