@@ -116,24 +116,24 @@ public class GUIStats : MonoBehaviour {
         GUIM.DrawText(name, Controll.playername, TextAnchor.MiddleCenter,
         BaseColor.White, 0, 16, false);
 
-        Rect pr = new Rect(rLeftBody.x + GUIM.YRES(50), 
+        Rect rLevel = new Rect(rLeftBody.x + GUIM.YRES(50), 
         rLeftBody.y + GUIM.YRES(42), 
         rLeftBody.width - GUIM.YRES(100), 
         rLeftBody.width - GUIM.YRES(100));
         GUI.color = Color.gray;
-        GUI.DrawTexture(pr, tProgress[0]);
+        GUI.DrawTexture(rLevel, tProgress[0]);
         GUI.color = GUIM.colorlist[7];
         if (GUIInv.progress > 0)
-            GUI.DrawTexture(pr, tProgress[GUIInv.progress]);
+            GUI.DrawTexture(rLevel, tProgress[GUIInv.progress]);
         GUI.color = Color.white;
 
-        GUIM.DrawText(pr, GUIInv.cs.sStats[5], TextAnchor.MiddleCenter,
+        GUIM.DrawText(rLevel, GUIInv.cs.sStats[5], TextAnchor.MiddleCenter,
         BaseColor.Yellow, 0, 48, false);
 
         Rect pexp = new Rect (rLeftBody.x, rLeftBody.y + GUIM.YRES(188),
         rLeftBody.width / 2 - GUIM.YRES(8), GUIM.YRES(32));
 
-        Rect c = new Rect (rLeftBody.x + rLeftBody.width / 2 - GUIM.YRES(8),
+        Rect rSlash = new Rect (rLeftBody.x + rLeftBody.width / 2 - GUIM.YRES(8),
         rLeftBody.y + GUIM.YRES(188),
         GUIM.YRES(16), GUIM.YRES(32));
 
@@ -143,7 +143,7 @@ public class GUIStats : MonoBehaviour {
 
         GUIM.DrawText(pexp, GUIInv.cs.sStats[0], TextAnchor.MiddleRight,
         BaseColor.White, 0, 16, false);
-        GUIM.DrawText(c, "/", TextAnchor.MiddleCenter,
+        GUIM.DrawText(rSlash, "/", TextAnchor.MiddleCenter,
         BaseColor.Gray, 0, 16, false);
         GUIM.DrawText(sexp, GUIInv.cs.sStats[6], TextAnchor.MiddleLeft,
         BaseColor.Orange, 0, 16, false);
