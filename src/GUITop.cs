@@ -263,11 +263,11 @@ public class GUITop : MonoBehaviour {
 	}
 
 	void DrawNavigation(){
-		int def=(int)GUIM.YRES(4);
+		int inset=(int)GUIM.YRES(4);
 		Rect ra=new Rect(GUIM.YRES(80),GUIM.YRES(13),GUIM.YRES(41),GUIM.YRES(41)),
 			 rb=new Rect(GUIM.YRES(134),GUIM.YRES(13),GUIM.YRES(41),GUIM.YRES(41)),
-			 rc=new Rect(GUIM.YRES(80)+def,GUIM.YRES(13)+def,GUIM.YRES(41)-def*2,GUIM.YRES(41)-def*2),
-			 rd=new Rect(GUIM.YRES(134)+def,GUIM.YRES(13)+def,GUIM.YRES(41)-def*2,GUIM.YRES(41)-def*2);
+			 rc=new Rect(GUIM.YRES(80)+inset,GUIM.YRES(13)+inset,GUIM.YRES(41)-inset*2,GUIM.YRES(41)-inset*2),
+			 rd=new Rect(GUIM.YRES(134)+inset,GUIM.YRES(13)+inset,GUIM.YRES(41)-inset*2,GUIM.YRES(41)-inset*2);
 		GUI.color=cgray2;
 		GUI.DrawTexture(ra,tWhite);
 		GUI.DrawTexture(rb,tWhite);
