@@ -257,12 +257,12 @@ public class GUIServer : MonoBehaviour
     //===================================================================
     private void DrawServer(int i, Rect r, GameClass.ServerInfo s)
     {
-        // r1 is the row minus a right column, r2 a 76-unit column for the player count, and r3 a
-        // square badge inset by 3 units for the row number.
-        Rect r1 = new Rect(r.x, r.y, r.width - GUIM.YRES(80), r.height);
-        Rect r2 = new Rect(r.x + r.width - GUIM.YRES(76), r.y, GUIM.YRES(76), r.height);
+        // rName is the row minus a right column, rPlayers a 76-unit column for the player count, and
+        // rNumber a square badge inset by 3 units for the row number.
+        Rect rName = new Rect(r.x, r.y, r.width - GUIM.YRES(80), r.height);
+        Rect rPlayers = new Rect(r.x + r.width - GUIM.YRES(76), r.y, GUIM.YRES(76), r.height);
 
-        Rect r3 = new Rect(r.x + GUIM.YRES(3), r.y + GUIM.YRES(3), r.height - GUIM.YRES(6), r.height - GUIM.YRES(6));
+        Rect rNumber = new Rect(r.x + GUIM.YRES(3), r.y + GUIM.YRES(3), r.height - GUIM.YRES(6), r.height - GUIM.YRES(6));
 
         // Hovered rows are highlighted and a mouse release over one selects it; the selected row
         // keeps its highlight when not hovered.
@@ -280,19 +280,19 @@ public class GUIServer : MonoBehaviour
         }
 
         GUI.color = new Color(1, 1, 1, 0.25f);
-        GUI.DrawTexture(r1, tWhite);
-        GUI.DrawTexture(r3, tBlack);
-        GUI.DrawTexture(r2, tBlack);
+        GUI.DrawTexture(rName, tWhite);
+        GUI.DrawTexture(rNumber, tBlack);
+        GUI.DrawTexture(rPlayers, tBlack);
         GUI.color = Color.white;
 
-        GUIM.DrawText(r3, (i + 1).ToString(),
+        GUIM.DrawText(rNumber, (i + 1).ToString(),
             TextAnchor.MiddleCenter, BaseColor.White, 0, 16f);
 
         // Names of servers with no players are grayed out.
         GUIM.DrawText(new Rect(r.x + r.height + GUIM.YRES(12), r.y, GUIM.YRES(200), r.height), s.servername,
             TextAnchor.MiddleLeft, (s.players > 0) ? BaseColor.White : BaseColor.Gray, 0, 16f);
 
-        GUIM.DrawText(r2, s.sPlayers,
+        GUIM.DrawText(rPlayers, s.sPlayers,
             TextAnchor.MiddleCenter, BaseColor.White, 0, 16f);
     }
 
