@@ -237,8 +237,7 @@ void ProcessData( )
 	if(len < 2)return;
 	if(buffer[0] != PP)return;
 
-	int id = buffer[1];
-	switch(id)
+	switch(buffer[1])
 	{
 		case 0: recv_auth(); break;
 		case 1: recv_pos(); break;
@@ -571,7 +570,7 @@ void recv_special( )
 {
 	NET.BEGIN_READ(buffer, len, 4);
 	int uid = NET.READ_BYTE();
-	int n = NET.READ_BYTE();
+	int type = NET.READ_BYTE();
 
 	int time = NET.READ_BYTE();
 
@@ -583,31 +582,31 @@ void recv_special( )
 		HUD.timeskill = Time.time + HUD.cooldown;
 	}
 
-	// n selects the special: 0 sets the primary's ammo to value, 1 marks players on other teams
+	// type selects the special: 0 sets the primary's ammo to value, 1 marks players on other teams
 	// for four seconds, and 2 attaches pool object 21 to the camera.
-	if(n == 0 && Shooter.primary != null)
+	if(type == 0 && Shooter.primary != null)
 	{
 		Shooter.primary.currammo = value;
 		Shooter.primary.sCurrammo = Shooter.primary.currammo.ToString();
-		HUDMessage.AddSkill(n, time);
+		HUDMessage.AddSkill(type, time);
 	}
-	else if(n == 1)
+	else if(type == 1)
 	{
-		for(int i = 0;i < 10;i++)
+		for(int i = 0;i < PLC.MAX_PLAYERS;i++)
 		{
 			// Only slots 0 to 9 are checked, and if there is no local player nobody is marked.
-			Player p = PLC.cs.GetLocalPlayer();
-			Player t = PLC.cs.GetPlayer(i);
-			if(t == null)continue;
-			if(p == null)continue;
-			if(t.team == p.team)continue;
-			t.visible = true;
-			t.tVisible = Time.time + 4f;
-			t.mark = true;
+			Player local = PLC.cs.GetLocalPlayer();
+			Player target = PLC.cs.GetPlayer(i);
+			if(target == null)continue;
+			if(local == null)continue;
+			if(target.team == local.team)continue;
+			target.visible = true;
+			target.tVisible = Time.time + 4f;
+			target.mark = true;
 		}
-		HUDMessage.AddSkill(n, 0);
+		HUDMessage.AddSkill(type, 0);
 	}
-	else if(n == 2)
+	else if(type == 2)
 	{
 		GOP.Create(21, Vector3.zero, Vector3.zero, Vector3.zero, Color.black, 0, 0);
 		PullObject pull = GOP.Get();
@@ -617,7 +616,7 @@ void recv_special( )
 			pull.go.transform.localPosition = new Vector3(0f, -0.5f, 0.5f);
 			pull.go.transform.localEulerAngles = new Vector3(-90f, 0f, 0f);
 		}
-		HUDMessage.AddSkill(n, time);
+		HUDMessage.AddSkill(type, time);
 	}
 
 	Player player = PLC.cs.GetPlayer(uid);
@@ -625,9 +624,9 @@ void recv_special( )
 	{
 		// Whatever the type, each special also spawns effect 18, 19 or 20 just above its user, if
 		// that player exists.
-		if(n == 0)GOP.Create(18, player.currPos+Vector3.up*0.1f, Vector3.zero, Vector3.zero, Color.black, 0, 0);
-		if(n == 1)GOP.Create(19, player.currPos+Vector3.up*0.1f, Vector3.zero, Vector3.zero, Color.black, 0, 0);
-		if(n == 2)GOP.Create(20, player.currPos+Vector3.up*0.1f, Vector3.zero, Vector3.zero, Color.black, 0, 0);
+		if(type == 0)GOP.Create(18, player.currPos+Vector3.up*0.1f, Vector3.zero, Vector3.zero, Color.black, 0, 0);
+		if(type == 1)GOP.Create(19, player.currPos+Vector3.up*0.1f, Vector3.zero, Vector3.zero, Color.black, 0, 0);
+		if(type == 2)GOP.Create(20, player.currPos+Vector3.up*0.1f, Vector3.zero, Vector3.zero, Color.black, 0, 0);
 	}
 }
 
@@ -713,7 +712,7 @@ void recv_score( )
 		if(player != null && (score1 == 2 && player.team == 0 || score2 == 2 && player.team == 1))HUD.cs.SetScoreName("ПОБЕДА", 999);
 		else HUD.cs.SetScoreName("ПОРАЖЕНИЕ", 999);
 		HUD.cs.SetSplit(true);
-		for(int i = 0;i < 10;i++)PLC.cs.ForceStop(i);
+		for(int i = 0;i < PLC.MAX_PLAYERS;i++)PLC.cs.ForceStop(i);
 	}
 }
 
@@ -796,12 +795,12 @@ void recv_playerscore( )
 	int frags = NET.READ_SHORT();
 	int deaths = NET.READ_SHORT();
 	int damage = NET.READ_SHORT();
-	Player p = PLC.cs.GetPlayer(uid);
-	if(p == null)return;
-	p.sScore = value.ToString();
-	p.sFrags = frags.ToString();
-	p.sDeaths = deaths.ToString();
-	p.sDamage = damage.ToString();
+	Player player = PLC.cs.GetPlayer(uid);
+	if(player == null)return;
+	player.sScore = value.ToString();
+	player.sFrags = frags.ToString();
+	player.sDeaths = deaths.ToString();
+	player.sDamage = damage.ToString();
 }
 
 void recv_usepistol( )
@@ -809,7 +808,7 @@ void recv_usepistol( )
 	NET.BEGIN_READ(buffer, len, 4);
 	int uid = NET.READ_BYTE();
 	int usepistol = NET.READ_BYTE();
-	PLC.cs.UsePistol(uid, usepistol > 0 ? true : false);
+	PLC.cs.UsePistol(uid, usepistol > 0);
 }
 
 void recv_gameend( )
