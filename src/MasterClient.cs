@@ -54,7 +54,7 @@ public class MasterClient : MonoBehaviour
 	static int len;
 
 	// websocket part
-	WebSocket w;
+	WebSocket ws;
 	int concount = 0;
 	float sendtimer = 0f;
 
@@ -136,22 +136,22 @@ public class MasterClient : MonoBehaviour
 		Debug.Log ("ws uri: " + "wss://" + IP + ":" + PORT);
 
 		// The websocket listens on PORT + 1000, and the time query value differs on each attempt.
-		w = new WebSocket (new Uri ("wss://"+IP+":"+(PORT+1000)+"/?time=" + Time.realtimeSinceStartup));
+		ws = new WebSocket (new Uri ("wss://"+IP+":"+(PORT+1000)+"/?time=" + Time.realtimeSinceStartup));
 		// Starts the three-second watchdog before the connect yields, so a connect that stalls
 		// still gets retried.
 		StartCoroutine ("StartReconnect");
 
-		yield return StartCoroutine (w.Connect());
+		yield return StartCoroutine (ws.Connect());
 
-		if (w.error != null)
+		if (ws.error != null)
 		{
-			Debug.Log("ws error: " + w.error);
+			Debug.Log("ws error: " + ws.error);
 			yield break;
 		}
 
 		StopCoroutine ("StartReconnect");
 
-		Debug.Log ("w.m_IsConnected " + w.isConnected ());
+		Debug.Log ("w.m_IsConnected " + ws.isConnected ());
 		send_auth ();
 	}
 
@@ -164,7 +164,7 @@ public class MasterClient : MonoBehaviour
 	{
 		yield return new WaitForSeconds (3);
 
-		if (w.isConnected ())
+		if (ws.isConnected ())
 			yield break; // all ok - game continues ...
 
 		// cannot connect >> try again
@@ -269,11 +269,11 @@ public class MasterClient : MonoBehaviour
 					packetlist.Add (new Packet (readBuffer, packetsize));
 
 
-				int k = 0;
+				int offset = 0;
 				for (int i=packetsize; i<SplitRead; i++)
 				{
-					readBuffer[k] = readBuffer[i];
-					k++;
+					readBuffer[offset] = readBuffer[i];
+					offset++;
 				}
 
 				SplitRead -= packetsize;
@@ -304,8 +304,7 @@ public class MasterClient : MonoBehaviour
 		if (len < 2) return;
 		if (buffer [0] != PP) return;
 
-		int num = (int)buffer [1];
-		switch (num)
+		switch (buffer [1])
 		{
 		case 0:
 			recv_auth ();
@@ -688,7 +687,7 @@ public class MasterClient : MonoBehaviour
 		NET.WRITE_STRING(Main.uid); // длина не ограничена (самое детское 10)
 		NET.WRITE_STRING(Main.ukey); // обычно это 32 символа (16 не ограничено)
 		NET.WRITE_LONG (Main.version);
-		NET.WRITE_BYTE ((byte)0);
+		NET.WRITE_BYTE (0);
 		NET.END_WRITE();
 		
 		cl_send();
@@ -790,14 +789,14 @@ public class MasterClient : MonoBehaviour
 	}
 
 	/// <summary>
-	/// c and m are truncated to a byte, while iid is written as a long.
+	/// c and currency are truncated to a byte, while iid is written as a long.
 	/// </summary>
-	public void send_buy (int c, int iid, int m)
+	public void send_buy (int c, int iid, int currency)
 	{
 		NET.BEGIN_WRITE (PP, 9);
 		NET.WRITE_BYTE ((byte)c);
 		NET.WRITE_LONG (iid);
-		NET.WRITE_BYTE ((byte)m);
+		NET.WRITE_BYTE ((byte)currency);
 		NET.END_WRITE();
 
 		cl_send();
