@@ -479,8 +479,8 @@ namespace GameClass {
             // then "w/i_Rifle".
             img = Resources.Load("w/i_" + _weaponname) as Texture2D;
             if (img == null) {
-                string[] s = _weaponname.Split(' ');
-                img = Resources.Load("w/i_" + s[0]) as Texture2D;
+                string[] words = _weaponname.Split(' ');
+                img = Resources.Load("w/i_" + words[0]) as Texture2D;
             }
             if (img == null) {
                 img = TEX.GetTextureByName("white");
@@ -490,13 +490,13 @@ namespace GameClass {
                 // giving a white shape of the icon. GetPixels needs the source texture to be
                 // readable.
                 imgwhite = new Texture2D(img.width, img.height, TextureFormat.RGBA32, true);
-                Color[] o = img.GetPixels();
-                for (int i = 0; i < o.Length; i++) {
-                    o[i].r = 1;
-                    o[i].g = 1;
-                    o[i].b = 1;
+                Color[] pixels = img.GetPixels();
+                for (int i = 0; i < pixels.Length; i++) {
+                    pixels[i].r = 1;
+                    pixels[i].g = 1;
+                    pixels[i].b = 1;
                 }
-                imgwhite.SetPixels(o);
+                imgwhite.SetPixels(pixels);
                 imgwhite.Apply();
             }
 
