@@ -32,8 +32,8 @@ public class Main : MonoBehaviour
     GUIM.Init();
     GUIM.LoadFont();
 
-    GameObject g = GameObject.Find("GUI");
-    g.GetComponent<GUIInv>().PostAwake();
+    GameObject gui = GameObject.Find("GUI");
+    gui.GetComponent<GUIInv>().PostAwake();
 
     // keep
     GameObject light = GameObject.Find("DirectionalLight");
@@ -42,7 +42,7 @@ public class Main : MonoBehaviour
 
     // keep
     DontDestroyOnLoad(gameObject);
-    DontDestroyOnLoad(g);
+    DontDestroyOnLoad(gui);
     DontDestroyOnLoad(menu_cam);
   }
 
