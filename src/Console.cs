@@ -56,15 +56,15 @@ public class Console : MonoBehaviour
 	{
 		if(!show) return;
 
-		string[] l;
-		lock(lines) l = lines.ToArray();
+		string[] shown;
+		lock(lines) shown = lines.ToArray();
 
 		float h = GUIM.YRES(16);
 		Rect r = new Rect(0, 0, Screen.width / 2f - GUIM.YRES(48), h * maxlines + GUIM.YRES(8));
 		GUI.color = new Color(1, 1, 1, 0.6f);
 		GUI.DrawTexture(r, tBlack);
 		GUI.color = Color.white;
-		for(int i = 0; i < l.Length; i++)
-			GUIM.DrawText(new Rect(GUIM.YRES(8), GUIM.YRES(4) + h * i, r.width - GUIM.YRES(16), h), l[i], TextAnchor.MiddleLeft, BaseColor.White, 0, 12, false);
+		for(int i = 0; i < shown.Length; i++)
+			GUIM.DrawText(new Rect(GUIM.YRES(8), GUIM.YRES(4) + h * i, r.width - GUIM.YRES(16), h), shown[i], TextAnchor.MiddleLeft, BaseColor.White, 0, 12, false);
 	}
 }
