@@ -81,7 +81,7 @@ namespace GameClass {
         /// Back-reference to the owning Player; ShowRender reads its classid to choose which mesh
         /// to show.
         /// </summary>
-        public Player p;
+        public Player player;
         public GameObject go;
         public GameObject goHead;
         public GameObject goHand;
@@ -106,12 +106,12 @@ namespace GameClass {
         /// Only allocates the arrays. go, basemesh, the colliders and every mesh entry start null
         /// and must be assigned before HideRender, ShowRender or SetBC are called.
         /// </summary>
-        public PlayerObject(Player _p) {
+        public PlayerObject(Player _player) {
             go = null;
             goWeapon = new GameObject[2];
             mesh = new GameObject[4];
             goPWeapon = new GameObject[3];
-            p = _p;
+            player = _player;
         }
 
 
@@ -142,13 +142,13 @@ namespace GameClass {
         }
 
         /// <summary>
-        /// Turns on only the mesh at index p.classid, so classid must be 0 to 3. Weapon and muzzle
-        /// objects turned off by HideRender stay off. If p is null, only the colliders and the flag
+        /// Turns on only the mesh at index player.classid, so classid must be 0 to 3. Weapon and muzzle
+        /// objects turned off by HideRender stay off. If player is null, only the colliders and the flag
         /// change.
         /// </summary>
         public void ShowRender() {
-            if (p != null) {
-                mesh[p.classid].SetActive(true);
+            if (player != null) {
+                mesh[player.classid].SetActive(true);
                 basemesh.SetActive(true);
             }
             hiderender = false;
