@@ -18,42 +18,42 @@ public class PlayerAudio : MonoBehaviour
 		
 		if(p.dist < p.tFS) return;
 
-		AudioSource audio1 = p.po.audio;
+		AudioSource audio = p.po.audio;
 		
-		int num = GetMaterialDown(tr == null? p.currPos : tr.localPosition);
+		int surface = GetMaterialDown(tr == null? p.currPos : tr.localPosition);
 		
-		if(num < 0) return;
+		if(surface < 0) return;
 		
 		// Sets the next threshold 2.25 to 2.35 ahead, so no step plays until p.dist reaches it.
 		p.tFS = p.dist + 2.25f + Random.Range(0f, 0.1f);
 	
 		// The int overload excludes its maximum, so clips 1 to 3 play, or 1 to 4 on grass; slot 0
 		// stays empty.
-		int num2 = Random.Range(1, (num == 2? 5 : 4));
+		int clip = Random.Range(1, (surface == 2? 5 : 4));
 
-		audio1.volume = GUIOptions.volume;
+		audio.volume = GUIOptions.volume;
 		if(p.index == PLC.cs.localID)
-			audio1.volume = GUIOptions.volume / 2;
+			audio.volume = GUIOptions.volume / 2;
 
-		audio1.pitch = Random.Range(0.9f, 1.05f);
+		audio.pitch = Random.Range(0.9f, 1.05f);
 
-		if(num == 0 && concrete[num2] == null)
-			concrete[num2] = Resources.Load("Sounds/footsteps/Concrete/Concrete" + num2) as AudioClip;			
-		else if(num == 1 && metal[num2] == null)
-			metal[num2] = Resources.Load("Sounds/footsteps/Metal/Metal" + num2) as AudioClip;
-		else if(num == 2 && grass[num2] == null)
-			grass[num2] = Resources.Load("Sounds/footsteps/Grass/Grass" + num2) as AudioClip;
-		else if(num == 3 && sand[num2] == null)
-			sand[num2] = Resources.Load("Sounds/footsteps/Sand/Sand" + num2) as AudioClip;
+		if(surface == 0 && concrete[clip] == null)
+			concrete[clip] = Resources.Load("Sounds/footsteps/Concrete/Concrete" + clip) as AudioClip;			
+		else if(surface == 1 && metal[clip] == null)
+			metal[clip] = Resources.Load("Sounds/footsteps/Metal/Metal" + clip) as AudioClip;
+		else if(surface == 2 && grass[clip] == null)
+			grass[clip] = Resources.Load("Sounds/footsteps/Grass/Grass" + clip) as AudioClip;
+		else if(surface == 3 && sand[clip] == null)
+			sand[clip] = Resources.Load("Sounds/footsteps/Sand/Sand" + clip) as AudioClip;
 		
-		if(num == 0)
-			audio1.PlayOneShot(concrete[num2]);	
-		else if(num == 1)
-			audio1.PlayOneShot(metal[num2]);
-		else if(num == 2)
-			audio1.PlayOneShot(grass[num2]);
-		else if(num == 3)
-			audio1.PlayOneShot(sand[num2]);
+		if(surface == 0)
+			audio.PlayOneShot(concrete[clip]);	
+		else if(surface == 1)
+			audio.PlayOneShot(metal[clip]);
+		else if(surface == 2)
+			audio.PlayOneShot(grass[clip]);
+		else if(surface == 3)
+			audio.PlayOneShot(sand[clip]);
 	}
 	
 	private static int GetMaterialDown(Vector3 pos)
@@ -68,17 +68,17 @@ public class PlayerAudio : MonoBehaviour
 		Mesh mesh = meshCollider.sharedMesh;
 		// Subtracting each submesh's index count locates the hit; e.g. triangleIndex 50 gives 150,
 		// submesh 0 holds 120 leaving 30, submesh 1 holds 90, so i is 1.
-		int num = raycastHit.triangleIndex * 3;
+		int index = raycastHit.triangleIndex * 3;
 
 		int i = 0;
 		for(;  i < mesh.subMeshCount; i++)
 		{
-			int num1 = mesh.GetTriangles(i).Length;
+			int count = mesh.GetTriangles(i).Length;
 			
-			if(num1 > num)
+			if(count > index)
 				break;
 			
-			num -= num1;
+			index -= count;
 		}
 		
 		Material material = meshCollider.GetComponent<MeshRenderer>().sharedMaterials[i];
