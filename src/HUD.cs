@@ -591,7 +591,7 @@ public class HUD : MonoBehaviour
         float max = p.maxhealth/(16.0f*20.0f);
         float per = p.health/(16.0f*20.0f);
 
-        float procent = (float)p.health/(float)p.maxhealth;
+        float procent = (float)p.health/p.maxhealth;
 
         Rect rh = new Rect(rHud_bar.x, rHud_bar.y, chl, rHud_bar.height);
 
@@ -646,11 +646,11 @@ public class HUD : MonoBehaviour
 
         if (Time.time > Shooter.nextattack2)
         {
-            int speshel = Shooter.special.idx;
+            int special = Shooter.special.idx;
             GUI.color = b25;
             GUI.DrawTexture(ControllTouch.rSkill[2], ControllTouch.tBack);
             GUI.color = Color.white;
-            GUI.DrawTexture(rSpecial, GUIInv.weapon[speshel].imgwhite);
+            GUI.DrawTexture(rSpecial, GUIInv.weapon[special].imgwhite);
         }
     }
 
@@ -730,7 +730,7 @@ public class HUD : MonoBehaviour
     {
         GameClass.Player lp = PLC.cs.GetLocalPlayer();
         if (lp == null) return;
-        for (int i=0; i<10; i++)
+        for (int i=0; i<PLC.MAX_PLAYERS; i++)
         {
             GameClass.Player p = PLC.cs.GetPlayer(i);
             if (p == null) continue;
@@ -920,9 +920,9 @@ public class HUD : MonoBehaviour
 
         if (d < 6)
         {
-            Rect s73 = new Rect(Screen.width/2f - GUIM.YRES(16), Screen.height - GUIM.YRES(180), GUIM.YRES(32), GUIM.YRES(32));
+            Rect rNear = new Rect(Screen.width/2f - GUIM.YRES(16), Screen.height - GUIM.YRES(180), GUIM.YRES(32), GUIM.YRES(32));
             GUI.color = pcolor[pointsteam];
-            GUI.DrawTexture(s73, tCaptureIcon);
+            GUI.DrawTexture(rNear, tCaptureIcon);
             GUI.color = Color.white;
             return;
         }
@@ -1031,7 +1031,7 @@ public class HUD : MonoBehaviour
         float time = Time.time;        
         RaycastHit hit;
 
-        for (int i=0; i<10; i++)
+        for (int i=0; i<PLC.MAX_PLAYERS; i++)
         {
             GameClass.Player p = PLC.cs.GetPlayer(i);
             if (p == null) continue;
@@ -1181,20 +1181,20 @@ public class HUD : MonoBehaviour
         if (Shooter.inZoom)
         {
             float h = Screen.height;
-            Rect r8 = new Rect(0,0, h*2.0f, h);
-            r8.center = new Vector2(Screen.width, Screen.height)/2;
+            Rect rScope = new Rect(0,0, h*2.0f, h);
+            rScope.center = new Vector2(Screen.width, Screen.height)/2;
 
             if (Shooter.cw.idx == 3)
             {
-                GUI.DrawTexture(r8, sniper_scope);
+                GUI.DrawTexture(rScope, sniper_scope);
             }
             if (Shooter.cw.idx == 12)
             {
-                GUI.DrawTexture(r8, sniper_scope2);
+                GUI.DrawTexture(rScope, sniper_scope2);
             }
             if (Shooter.cw.idx == 15)
             {
-                GUI.DrawTexture(r8, sniper_scope3);
+                GUI.DrawTexture(rScope, sniper_scope3);
             }
         }
     }
