@@ -135,12 +135,12 @@ public class HUDScore : MonoBehaviour
         GUIM.DrawText(labels[3], sDeaths, TextAnchor.MiddleCenter, BaseColor.White, 0, 14, false);
         GUIM.DrawText(labels[4], sDamage, TextAnchor.MiddleCenter, BaseColor.Black, 0, 14, false);
         // Counts only the rows actually drawn, so players that are skipped leave no gaps.
-        int o = 0;
-        for (int c = 0; c < 10; c++)
+        int row = 0;
+        for (int c = 0; c < PLC.MAX_PLAYERS; c++)
         {
             // Rows are 42 units tall on a 54-unit step under the header; for example, the third
-            // team-0 player drawn (o = 2) lands 162 units below the header's top.
-            Rect rPlayer = new Rect(labels[0].x, labels[0].y + GUIM.YRES(54) * (o + 1), rSide[0].width - GUIM.YRES(26), GUIM.YRES(42));
+            // team-0 player drawn (row = 2) lands 162 units below the header's top.
+            Rect rPlayer = new Rect(labels[0].x, labels[0].y + GUIM.YRES(54) * (row + 1), rSide[0].width - GUIM.YRES(26), GUIM.YRES(42));
             GameClass.Player pl = null;
             // While the results screen is up, rows come from its data instead of the live player
             // list.
@@ -162,7 +162,7 @@ public class HUDScore : MonoBehaviour
                 continue;
             }
             DrawPlayer(pl, rPlayer, false);
-            o++;
+            row++;
         }
 
         // Right header mirrors the left one, with the blue marker at the outer right end.
@@ -185,10 +185,10 @@ public class HUDScore : MonoBehaviour
         GUIM.DrawText(labels[3], sPoints, TextAnchor.MiddleCenter, BaseColor.Yellow, 0, 14, false);
         GUIM.DrawText(labels[4], sPlayer, TextAnchor.MiddleCenter, BaseColor.Black, 0, 14, false);
 
-        o = 0;
-        for (int c = 0; c < 10; c++)
+        row = 0;
+        for (int c = 0; c < PLC.MAX_PLAYERS; c++)
         {
-            Rect rPlayer = new Rect(labels[0].x, labels[0].y + GUIM.YRES(54) * (o + 1), rSide[0].width - GUIM.YRES(26), GUIM.YRES(42));
+            Rect rPlayer = new Rect(labels[0].x, labels[0].y + GUIM.YRES(54) * (row + 1), rSide[0].width - GUIM.YRES(26), GUIM.YRES(42));
             GameClass.Player pl = null;
             if (GUIResult.show)
             {
@@ -207,13 +207,13 @@ public class HUDScore : MonoBehaviour
                 continue;
             }
             DrawPlayer(pl, rPlayer, true);
-            o++;
+            row++;
         }
 
         // Team 2 players are joined into one string, with a space after each name.
-        string stmp = string.Empty;
+        string spectators = string.Empty;
         bool ok = false;
-        for (int c = 0; c < 10; c++)
+        for (int c = 0; c < PLC.MAX_PLAYERS; c++)
         {
             GameClass.Player pl = null;
             if (GUIResult.show)
@@ -232,7 +232,7 @@ public class HUDScore : MonoBehaviour
             {
                 continue;
             }
-            stmp += pl.playername + " ";
+            spectators += pl.playername + " ";
             ok = true;
         }
 
@@ -241,7 +241,7 @@ public class HUDScore : MonoBehaviour
         if (ok)
         {
             Rect rtext = new Rect(rSide[0].x, rSide[0].y + rSide[0].height + GUIM.YRES(16), GUIM.YRES(400), GUIM.YRES(32));
-            GUIM.DrawText(rtext, sSpectators + " " + stmp, TextAnchor.MiddleLeft, BaseColor.White, 0, 14, false);
+            GUIM.DrawText(rtext, sSpectators + " " + spectators, TextAnchor.MiddleLeft, BaseColor.White, 0, 14, false);
         }
     }
 
