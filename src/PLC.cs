@@ -88,7 +88,7 @@ public class PLC : MonoBehaviour
 
 		GameClass.PlayerObject po = new GameClass.PlayerObject(pl[id]);
 
-		po.go = Instantiate(pgoPlayer) as GameObject;
+		po.go = Instantiate(pgoPlayer);
 		po.tr = po.go.transform;
 		po.tr.localPosition = new Vector3(0.0f, -100.0f, 0.0f);
 		po.an = po.go.GetComponent<Animator>();
@@ -208,32 +208,32 @@ public class PLC : MonoBehaviour
 				return;
 			}
 
-			GameObject go = Instantiate(p_gopw) as GameObject;
+			GameObject go = Instantiate(p_gopw);
 			go.name = "p_weapon_" + w.weaponname + "_" + go.GetInstanceID();
 			GameObject goMuzzle = null;
 			if (w.idx == 12 || w.idx == 13)
 			{
-				goMuzzle = Instantiate(pgoMuzzleSilent) as GameObject;
+				goMuzzle = Instantiate(pgoMuzzleSilent);
 			}
 			else if (w.classid == 0)
 			{
-				goMuzzle = Instantiate(pgoMuzzleAutomatic) as GameObject;
+				goMuzzle = Instantiate(pgoMuzzleAutomatic);
 			}
 			else if (w.classid == 1)
 			{
-				goMuzzle = Instantiate(pgoMuzzleSubmachinegun) as GameObject;
+				goMuzzle = Instantiate(pgoMuzzleSubmachinegun);
 			}
 			else if (w.classid == 2)
 			{
-				goMuzzle = Instantiate(pgoMuzzleShotgun) as GameObject;
+				goMuzzle = Instantiate(pgoMuzzleShotgun);
 			}
 			else if (w.classid == 3)
 			{
-				goMuzzle = Instantiate(pgoMuzzleSniper) as GameObject;
+				goMuzzle = Instantiate(pgoMuzzleSniper);
 			}
 			else if (w.classid == 4)
 			{
-				goMuzzle = Instantiate(pgoMuzzleHandgun) as GameObject;
+				goMuzzle = Instantiate(pgoMuzzleHandgun);
 			}
 
 			if (goMuzzle != null)
@@ -470,7 +470,7 @@ public class PLC : MonoBehaviour
 			return;
 		GameClass.PlayerObject po = p.po;
 
-		GameObject go = Instantiate(Shooter.blood[UnityEngine.Random.Range(0, 5)]) as GameObject;
+		GameObject go = Instantiate(Shooter.blood[UnityEngine.Random.Range(0, 5)]);
 		if (vbox == 1)
 		{
 			go.transform.localPosition = po.trHead.position;

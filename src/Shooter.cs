@@ -224,7 +224,7 @@ public class Shooter : MonoBehaviour
             return;
         }
 
-        GameObject goWeapon = (GameObject)UnityEngine.Object.Instantiate(goWeaponPrefab);
+        GameObject goWeapon = UnityEngine.Object.Instantiate(goWeaponPrefab);
         goWeapon.name = "weapon_" + weaponname + "_" + Time.time;
 
         Transform tr = goWeapon.transform;
@@ -243,12 +243,12 @@ public class Shooter : MonoBehaviour
         {
             GameObject goMuzzleFlash = (Resources.Load("prefabs/muzzle_automatic_first") as GameObject);
 
-            if (id == 12 || id == 13) goMuzzle = (GameObject)UnityEngine.Object.Instantiate(Shooter.pgoMuzzleSilent);
-            else if (classid == 0) goMuzzle = (GameObject)UnityEngine.Object.Instantiate(Shooter.pgoMuzzleAutomatic);
-            else if (classid == 1) goMuzzle = (GameObject)UnityEngine.Object.Instantiate(Shooter.pgoMuzzleSubmachinegun);
-            else if (classid == 2) goMuzzle = (GameObject)UnityEngine.Object.Instantiate(Shooter.pgoMuzzleShotgun);
-            else if (classid == 3) goMuzzle = (GameObject)UnityEngine.Object.Instantiate(Shooter.pgoMuzzleSniper);
-            else if (classid == 4) goMuzzle = (GameObject)UnityEngine.Object.Instantiate(Shooter.pgoMuzzleHandgun);
+            if (id == 12 || id == 13) goMuzzle = UnityEngine.Object.Instantiate(Shooter.pgoMuzzleSilent);
+            else if (classid == 0) goMuzzle = UnityEngine.Object.Instantiate(Shooter.pgoMuzzleAutomatic);
+            else if (classid == 1) goMuzzle = UnityEngine.Object.Instantiate(Shooter.pgoMuzzleSubmachinegun);
+            else if (classid == 2) goMuzzle = UnityEngine.Object.Instantiate(Shooter.pgoMuzzleShotgun);
+            else if (classid == 3) goMuzzle = UnityEngine.Object.Instantiate(Shooter.pgoMuzzleSniper);
+            else if (classid == 4) goMuzzle = UnityEngine.Object.Instantiate(Shooter.pgoMuzzleHandgun);
 
             goMuzzle.SetActive(false);
             goMuzzle.transform.parent = goMuzzleContainer.transform;
@@ -741,7 +741,7 @@ public class Shooter : MonoBehaviour
 
         Shooter.attacklist.Add(new AttackData(shotplayer.index, bodypart, hit.point));
 
-        GameObject goBlood = (GameObject)UnityEngine.Object.Instantiate(Shooter.blood[UnityEngine.Random.Range(0, 5)]);
+        GameObject goBlood = UnityEngine.Object.Instantiate(Shooter.blood[UnityEngine.Random.Range(0, 5)]);
         goBlood.transform.localPosition = hit.point;
 
         GameClass.Weapon cw = Shooter.weapon[shotplayer.currwid];
