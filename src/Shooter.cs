@@ -655,16 +655,16 @@ public class Shooter : MonoBehaviour
 
         Shooter.attacklist.Clear();
 
-        Vector3 fv = Shooter.cw.spread;
-        fv.x = UnityEngine.Random.Range(-fv.x, fv.x);
-        fv.y = UnityEngine.Random.Range(-fv.y, fv.y);
+        Vector3 spread = Shooter.cw.spread;
+        spread.x = UnityEngine.Random.Range(-spread.x, spread.x);
+        spread.y = UnityEngine.Random.Range(-spread.y, spread.y);
 
         if (Shooter.cw.idx == 3 || Shooter.cw.idx == 15)
         {
             if (Shooter.inZoom == false)
             {
-                fv.x = UnityEngine.Random.Range(-0.1f, 0.1f);
-                fv.y = UnityEngine.Random.Range(-0.1f, 0.1f);
+                spread.x = UnityEngine.Random.Range(-0.1f, 0.1f);
+                spread.y = UnityEngine.Random.Range(-0.1f, 0.1f);
             }
         }
 
@@ -674,19 +674,19 @@ public class Shooter : MonoBehaviour
             {
                 if (i == 0)
                 {
-                    fv.x = UnityEngine.Random.Range(-0.05f, 0.05f);
-                    fv.y = UnityEngine.Random.Range(-0.05f, 0.05f);
+                    spread.x = UnityEngine.Random.Range(-0.05f, 0.05f);
+                    spread.y = UnityEngine.Random.Range(-0.05f, 0.05f);
                 }
                 else
                 {
-                    fv.x = UnityEngine.Random.Range(-0.2f, 0.2f);
-                    fv.y = UnityEngine.Random.Range(-0.2f, 0.2f);
+                    spread.x = UnityEngine.Random.Range(-0.2f, 0.2f);
+                    spread.y = UnityEngine.Random.Range(-0.2f, 0.2f);
                 }
             }
 
 
 
-            Vector3 vDir = Controll.goCamera.transform.forward + fv;
+            Vector3 vDir = Controll.goCamera.transform.forward + spread;
             // A weapon without a muzzle fires from the camera and draws no tracer.
             Vector3 pos0 = Shooter.cw.goMuzzle != null ? Shooter.cw.goMuzzle.transform.position : Controll.goCamera.transform.position;
             Vector3 ang0 = Shooter.cw.goMuzzle != null ? Shooter.cw.goMuzzle.transform.eulerAngles : Vector3.zero;
@@ -695,14 +695,14 @@ public class Shooter : MonoBehaviour
             if (Physics.Raycast(Controll.goCamera.transform.position, vDir, out bullethit) == false)
             {
                 if (Shooter.cw.goMuzzle != null)
-                    GOP.Create(8, pos0 + Shooter.cw.goMuzzle.transform.right * 2.5f, ang0 + fv * 90f, vDir, Color.black, 128, 0);
+                    GOP.Create(8, pos0 + Shooter.cw.goMuzzle.transform.right * 2.5f, ang0 + spread * 90f, vDir, Color.black, 128, 0);
                 continue;
             }
             else
             {
                 float mindist = Vector3.Distance(pos0, bullethit.point);
                 if (mindist > 6f && Shooter.cw.goMuzzle != null)
-                    GOP.Create(8, pos0 + Shooter.cw.goMuzzle.transform.right * 2.5f, ang0 + fv * 90f, vDir, Color.black, (int)mindist - 5, 0);
+                    GOP.Create(8, pos0 + Shooter.cw.goMuzzle.transform.right * 2.5f, ang0 + spread * 90f, vDir, Color.black, (int)mindist - 5, 0);
             }
 
 
