@@ -312,11 +312,11 @@ public class GOP : MonoBehaviour
             // add script grenade auto destroy
             if (c == 12)
             {
-                Grenade g = go.AddComponent<Grenade>();
+                go.AddComponent<Grenade>();
             }
             else if (c == 17)
             {
-                Contact w = go.AddComponent<Contact>();
+                go.AddComponent<Contact>();
             }
 
             DontDestroyOnLoad(go);
@@ -367,7 +367,7 @@ public class GOP : MonoBehaviour
             }
 
             // add script mine collider
-            Mine m = go.AddComponent<Mine>();
+            go.AddComponent<Mine>();
             DontDestroyOnLoad(go);
 
             GameClass.PullObject pobj = new GameClass.PullObject(c, go, null, 20);
@@ -418,7 +418,7 @@ public class GOP : MonoBehaviour
             }
 
             // add script tomahawk auto destroy
-            Tomahawk t = go.AddComponent<Tomahawk>();
+            go.AddComponent<Tomahawk>();
 
             DontDestroyOnLoad(go);
 
