@@ -14,8 +14,8 @@ public class InputHelper : UnityEngine.MonoBehaviour
 
     public static List<Touch> GetTouches()
     {
-        List<Touch> aList = new List<Touch>();
-        aList.AddRange(Input.touches);
-        return aList;
+        List<Touch> touches = new List<Touch>();
+        touches.AddRange(Input.touches);
+        return touches;
     }
 }
