@@ -34,12 +34,12 @@ public class HUDIndicator : MonoBehaviour
 	{
 		if (!show || Time.time > endtime || Controll.trCamera == null) return;
 
-		Vector3 d = attacker - Controll.currPos;
-		float a = (Mathf.Atan2(d.x, d.z) * Mathf.Rad2Deg - Controll.trCamera.eulerAngles.y) * Mathf.Deg2Rad;
+		Vector3 dir = attacker - Controll.currPos;
+		float angle = (Mathf.Atan2(dir.x, dir.z) * Mathf.Rad2Deg - Controll.trCamera.eulerAngles.y) * Mathf.Deg2Rad;
 		float radius = GUIM.YRES(140);
 		float size = GUIM.YRES(32);
 		Rect r = new Rect(0, 0, size, size);
-		r.center = new Vector2(Screen.width / 2f + Mathf.Sin(a) * radius, Screen.height / 2f - Mathf.Cos(a) * radius);
+		r.center = new Vector2(Screen.width / 2f + Mathf.Sin(angle) * radius, Screen.height / 2f - Mathf.Cos(angle) * radius);
 
 		GUI.color = new Color(1, 0, 0, Mathf.Clamp01((endtime - Time.time) * 2f));
 		GUI.DrawTexture(r, tMark);

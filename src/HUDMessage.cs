@@ -109,7 +109,7 @@ public static class HUDMessage
 			GUI.DrawTexture(r, TEX.GetTextureByName("black"));
 			GUI.color = Color.white;
 			GUIM.DrawText(new Rect(r.x + GUIM.YRES(4), r.y, GUIM.YRES(60), r.height), "ЧАТ:", TextAnchor.MiddleLeft, BaseColor.Yellow, 0, 14, false);
-			Rect re = new Rect(r.x + GUIM.YRES(64), r.y, r.width - GUIM.YRES(68), r.height);
+			Rect rEdit = new Rect(r.x + GUIM.YRES(64), r.y, r.width - GUIM.YRES(68), r.height);
 
 			// the line takes the keys while it is open, also before the field is clicked
 			Event e = Event.current;
@@ -123,7 +123,7 @@ public static class HUDMessage
 				chattext += e.character;
 				e.Use();
 			}
-			GUIM.DrawEdit(re, ref chattext, TextAnchor.MiddleLeft, BaseColor.White, 0, 14, false);
+			GUIM.DrawEdit(rEdit, ref chattext, TextAnchor.MiddleLeft, BaseColor.White, 0, 14, false);
 
 			if (e.type == EventType.KeyUp && e.keyCode == KeyCode.Return && time != chatopen)
 			{
