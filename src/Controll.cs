@@ -29,7 +29,7 @@ public class Controll : MonoBehaviour
 	public static Camera csWeaponCam = null;
 	public static Transform trControll = null;
 	public static PlayerMove cc = null;
-	public static ViewMode oc = null;
+	public static ViewMode view = null;
 
 	public static float timecd0 = 0;
 	public static float timecd1 = 0;
@@ -70,7 +70,7 @@ public class Controll : MonoBehaviour
 		csWeaponCam.enabled = false;
 		DontDestroyOnLoad(goCamera);
 
-		oc = new ViewMode();
+		view = new ViewMode();
 	}
 
 	public void CreateControllNew()
@@ -82,7 +82,7 @@ public class Controll : MonoBehaviour
 		csCam.enabled = true;
 		csWeaponCam.enabled = true;
 		trCamera.parent = trControll;
-		oc.SetFirstperson(true);
+		view.SetFirstperson(true);
 	}
 
 	public bool isActive()

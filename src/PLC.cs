@@ -511,7 +511,7 @@ public class PLC : MonoBehaviour
 			HUDSelect.SetActive(false);
 			HUD.SetActive(true);
 
-			Controll.oc.SetFirstperson(true);
+			Controll.view.SetFirstperson(true);
 
 			Shooter.cs.SetWeapon(p.wid[0], p.wid[1], p.wid[2]);
 			Controll.cs.Spawn(pos, rotation);
