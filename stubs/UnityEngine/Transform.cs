@@ -6,43 +6,43 @@ namespace UnityEngine
 {
 	public class Transform : Component, IEnumerable
 	{
-		Vector3 lp = Vector3.zero, ls = Vector3.one;
-		Quaternion lr = Quaternion.identity;
-		Transform up_;
+		Vector3 m_LocalPosition = Vector3.zero, m_LocalScale = Vector3.one;
+		Quaternion m_LocalRotation = Quaternion.identity;
+		Transform m_Parent;
 		internal readonly List<Transform> children = new List<Transform>();
 
 		internal Transform() { }
 
-		public Vector3 localPosition { get => lp; set => lp = value; }
-		public Quaternion localRotation { get => lr; set => lr = value; }
-		public Vector3 localScale { get => ls; set => ls = value; }
-		public Vector3 localEulerAngles { get => lr.eulerAngles; set => lr = Quaternion.Euler(value); }
+		public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
+		public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
+		public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
+		public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
 
 		public Vector3 position
 		{
-			get => up_ == null ? lp : up_.TransformPoint(lp);
-			set => lp = up_ == null ? value : up_.InverseTransformPoint(value);
+			get => m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition);
+			set => m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value);
 		}
 
 		public Quaternion rotation
 		{
-			get => up_ == null ? lr : up_.rotation * lr;
-			set => lr = up_ == null ? value : Quaternion.Inverse(up_.rotation) * value;
+			get => m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation;
+			set => m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value;
 		}
 
 		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-		public Vector3 lossyScale => up_ == null ? ls : Vector3.Scale(up_.lossyScale, ls);
+		public Vector3 lossyScale => m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
 		public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
 		public Vector3 right => rotation * Vector3.right;
 		public Vector3 up => rotation * Vector3.up;
 
-		public Transform parent { get => up_; set => SetParent(value, true); }
+		public Transform parent { get => m_Parent; set => SetParent(value, true); }
 		public void SetParent(Transform parent) => SetParent(parent, true);
 
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
-			if ((object)parent == up_) return;
-			for (Transform t = parent; t != null; t = t.up_)
+			if ((object)parent == m_Parent) return;
+			for (Transform t = parent; t != null; t = t.m_Parent)
 				if (t == this) { Debug.LogError("SetParent: " + name + " can't be its own ancestor"); return; }
 			Vector3 wp = position, ws = lossyScale;
 			Quaternion wr = rotation;
@@ -53,21 +53,21 @@ namespace UnityEngine
 				if (!worldPositionStays) return;
 				position = wp;
 				rotation = wr;
-				ls = up_ == null ? ws : Div(ws, up_.lossyScale);
+				m_LocalScale = m_Parent == null ? ws : Div(ws, m_Parent.lossyScale);
 			});
 		}
 
 		// Only for objects being built (no activation changes, local values kept).
 		internal void Attach(Transform parent)
 		{
-			up_ = parent;
+			m_Parent = parent;
 			parent.children.Add(this);
 		}
 
 		internal void Detach()
 		{
-			up_?.children.Remove(this);
-			up_ = null;
+			m_Parent?.children.Remove(this);
+			m_Parent = null;
 		}
 
 		public Transform root
@@ -75,7 +75,7 @@ namespace UnityEngine
 			get
 			{
 				Transform t = this;
-				while (t.up_ != null) t = t.up_;
+				while (t.m_Parent != null) t = t.m_Parent;
 				return t;
 			}
 		}
@@ -96,14 +96,14 @@ namespace UnityEngine
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
-			Vector3 v = lr * Vector3.Scale(ls, p) + lp;
-			return up_ == null ? v : up_.TransformPoint(v);
+			Vector3 v = m_LocalRotation * Vector3.Scale(m_LocalScale, p) + m_LocalPosition;
+			return m_Parent == null ? v : m_Parent.TransformPoint(v);
 		}
 
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
-			Vector3 v = up_ == null ? p : up_.InverseTransformPoint(p);
-			return Div(Quaternion.Inverse(lr) * (v - lp), ls);
+			Vector3 v = m_Parent == null ? p : m_Parent.InverseTransformPoint(p);
+			return Div(Quaternion.Inverse(m_LocalRotation) * (v - m_LocalPosition), m_LocalScale);
 		}
 
 
