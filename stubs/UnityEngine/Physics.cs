@@ -130,7 +130,7 @@ namespace UnityEngine
 			Quaternion rot = t.rotation, inv = Quaternion.Inverse(rot);
 			Vector3 s = t.lossyScale;
 			if (s.x == 0 || s.y == 0 || s.z == 0) return false;
-			Vector3 o = Div(inv * (origin - t.position), s) - center, d = Div(inv * dir, s);
+			Vector3 o = Transform.Div(inv * (origin - t.position), s) - center, d = Transform.Div(inv * dir, s);
 			float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity, sign = 0; int axis = -1;
 			for (int i = 0; i < 3; i++)
 			{
@@ -145,12 +145,10 @@ namespace UnityEngine
 			Vector3 ln = Vector3.zero; ln[axis] = sign;
 			hit.m_Distance = tmin;
 			hit.m_Point = origin + dir * tmin;
-			hit.m_Normal = (rot * Div(ln, s)).normalized;
+			hit.m_Normal = (rot * Transform.Div(ln, s)).normalized;
 			hit.m_Triangle = -1;
 			return true;
 		}
-
-		static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(a.x / b.x, a.y / b.y, a.z / b.z);
 	}
 
 	public class MeshCollider : Collider

@@ -108,6 +108,6 @@ namespace UnityEngine
 
 
 		static float Div(float a, float b) => b == 0 ? 0 : a / b;
-		static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(Div(a.x, b.x), Div(a.y, b.y), Div(a.z, b.z));
+		internal static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(Div(a.x, b.x), Div(a.y, b.y), Div(a.z, b.z));
 	}
 }
