@@ -36,7 +36,7 @@ namespace UnityEngine
         Animation statesOwner;
         public Animation() { statesOwner = this; }
 
-        Dictionary<string, AnimationState> S
+        Dictionary<string, AnimationState> OwnStates
         {
             get
             {
@@ -55,7 +55,7 @@ namespace UnityEngine
 
         public AnimationState this[string name]
         {
-            get { S.TryGetValue(name ?? "", out AnimationState s); return s; }
+            get { OwnStates.TryGetValue(name ?? "", out AnimationState s); return s; }
         }
 
         public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s == null ? null : s.clip; }
@@ -66,14 +66,14 @@ namespace UnityEngine
         {
             AnimationState s = this[animation];
             if (s == null) return false;
-            foreach (AnimationState o in S.Values) if (o != s) o.enabled = false;
+            foreach (AnimationState o in OwnStates.Values) if (o != s) o.enabled = false;
             if (!s.running) { s.enabled = true; s.time = 0f; }
             return true;
         }
 
-        public void Stop() { foreach (AnimationState s in S.Values) s.enabled = false; }
+        public void Stop() { foreach (AnimationState s in OwnStates.Values) s.enabled = false; }
 
-        public bool isPlaying { get { foreach (AnimationState s in S.Values) if (s.running) return true; return false; } }
+        public bool isPlaying { get { foreach (AnimationState s in OwnStates.Values) if (s.running) return true; return false; } }
 
         // Placeholder files: `clips=draw:0.6,fire:0.1`; the first clip is the default one.
         string clips
@@ -131,7 +131,7 @@ namespace UnityEngine
         // Parameters belong to the Animator they were made for; a copied component copies them on first use.
         Data data;
         public Animator() { data = new Data { owner = this }; }
-        Data D { get { if (data.owner != this) data = data.Copy(this); return data; } }
+        Data OwnData { get { if (data.owner != this) data = data.Copy(this); return data; } }
 
         public float speed { get; set; } = 1f;
 
@@ -140,28 +140,28 @@ namespace UnityEngine
         {
             if (layer < 0) layer = 0;
             if (float.IsInfinity(normalizedTime) || float.IsNaN(normalizedTime)) normalizedTime = 0f;
-            D.layerState[layer] = stateName;
-            D.layerStart[layer] = Time.time - normalizedTime;
+            OwnData.layerState[layer] = stateName;
+            OwnData.layerStart[layer] = Time.time - normalizedTime;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            D.layerState.TryGetValue(layerIndex, out string s);
-            D.layerStart.TryGetValue(layerIndex, out float t0);
+            OwnData.layerState.TryGetValue(layerIndex, out string s);
+            OwnData.layerStart.TryGetValue(layerIndex, out float t0);
             return new AnimatorStateInfo(s ?? "", (Time.time - t0) * speed);
         }
 
-        public void SetInteger(string name, int value) { D.ints[name] = value; }
-        public int GetInteger(string name) { D.ints.TryGetValue(name, out int v); return v; }
-        public void SetFloat(string name, float value) { D.floats[name] = value; }
+        public void SetInteger(string name, int value) { OwnData.ints[name] = value; }
+        public int GetInteger(string name) { OwnData.ints.TryGetValue(name, out int v); return v; }
+        public void SetFloat(string name, float value) { OwnData.floats[name] = value; }
 
         public void SetFloat(string name, float value, float dampTime, float deltaTime)
         {
             float cur = GetFloat(name);
-            D.floats[name] = dampTime <= 0f ? value : cur + (value - cur) * Math.Min(1f, deltaTime / dampTime);
+            OwnData.floats[name] = dampTime <= 0f ? value : cur + (value - cur) * Math.Min(1f, deltaTime / dampTime);
         }
 
-        public float GetFloat(string name) { D.floats.TryGetValue(name, out float v); return v; }
-        public void SetLayerWeight(int layerIndex, float weight) { D.weights[layerIndex] = weight; }
+        public float GetFloat(string name) { OwnData.floats.TryGetValue(name, out float v); return v; }
+        public void SetLayerWeight(int layerIndex, float weight) { OwnData.weights[layerIndex] = weight; }
     }
 }
