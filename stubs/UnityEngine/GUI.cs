@@ -131,7 +131,7 @@ namespace UnityEngine
 			if (!repaint || color.a <= 0f || (text && contentColor.a <= 0f)) return;
 			var a = Abs(r);
 			if (a.x >= top.x + top.w || a.x + a.w <= top.x || a.y >= top.y + top.h || a.y + a.h <= top.y) return;
-			Host.drawing.Add(new Host.Drawn { text = text, x = r.x + top.ox, y = r.y + top.oy, w = r.width, h = r.height, s = s });
+			Host.drawing.Add(new Host.Drawn { text = text, x = r.x + top.ox, y = r.y + top.oy, w = r.width, h = r.height, content = s });
 		}
 
 		static string Name(Texture t) => t == null || string.IsNullOrEmpty(t.name) ? "-" : t.name;

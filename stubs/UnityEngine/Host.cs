@@ -50,10 +50,10 @@ namespace UnityEngine
 		{
 			public bool text;
 			public float x, y, w, h;
-			public string s;
+			public string content;
 			static int R(float v) => (int)Math.Round(v, MidpointRounding.AwayFromZero);
 			public override string ToString() => (text ? "text " : "tex ") + R(x) + " " + R(y) + " " + R(w) + " " + R(h) + " "
-				+ (text ? "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n") + "\"" : s);
+				+ (text ? "\"" + content.Replace("\\", "\\\\").Replace("\"", "\\\"").Replace("\n", "\\n") + "\"" : content);
 		}
 		internal static List<Drawn> drawing = new List<Drawn>();
 		internal static List<Drawn> screen = new List<Drawn>();
@@ -117,12 +117,12 @@ namespace UnityEngine
 			int sp = line.IndexOf(' ');
 			string cmd = sp < 0 ? line : line.Substring(0, sp);
 			string rest = sp < 0 ? "" : line.Substring(sp + 1);
-			string[] a = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+			string[] words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			switch (cmd)
 			{
-				case "wait": waitUntil = now + F(a[0]); break;
+				case "wait": waitUntil = now + F(words[0]); break;
 				case "screen": foreach (var d in screen) Log(d.ToString()); break;
-				case "mouse": steps.Add(() => Input.Move(F(a[0]), F(a[1]))); break;
+				case "mouse": steps.Add(() => Input.Move(F(words[0]), F(words[1]))); break;
 				case "click":
 					float x, y;
 					if (rest.Trim().StartsWith("\""))
@@ -130,11 +130,11 @@ namespace UnityEngine
 						string t = rest.Trim();
 						t = t.Substring(1, t.Length > 1 && t.EndsWith("\"") ? t.Length - 2 : t.Length - 1);
 						t = t.Replace("\\n", "\n").Replace("\\\"", "\"").Replace("\\\\", "\\");
-						var d = screen.LastOrDefault(s => s.text && s.s == t);
+						var d = screen.LastOrDefault(s => s.text && s.content == t);
 						if (d == null) { Log("no text \"" + rest.Trim().Trim('"') + "\""); break; }
 						x = d.x + d.w / 2f; y = d.y + d.h / 2f;
 					}
-					else { x = F(a[0]); y = F(a[1]); }
+					else { x = F(words[0]); y = F(words[1]); }
 					steps.Add(() => { if (Input.pointer.x != x || Input.pointer.y != y) Input.Move(x, y); Input.Mouse(0, true); });
 					steps.Add(() => Input.Mouse(0, false));
 					break;
@@ -145,14 +145,14 @@ namespace UnityEngine
 				case "key":
 				case "hold":
 				case "release":
-					var k = (KeyCode)Enum.Parse(typeof(KeyCode), a[0], true);
+					var k = (KeyCode)Enum.Parse(typeof(KeyCode), words[0], true);
 					if (cmd != "release") steps.Add(() => Input.Key(k, true));
 					if (cmd != "hold") steps.Add(() => Input.Key(k, false));
 					break;
 				case "type": foreach (char c in rest) steps.Add(() => Input.Char(c)); break;
-				case "look": steps.Add(() => Input.Look(F(a[0]), F(a[1]))); break;
+				case "look": steps.Add(() => Input.Look(F(words[0]), F(words[1]))); break;
 				case "tap":
-					float tx = F(a[0]), ty = F(a[1]);
+					float tx = F(words[0]), ty = F(words[1]);
 					steps.Add(() => Input.TouchAt(tx, ty, TouchPhase.Began));
 					steps.Add(() => Input.TouchAt(tx, ty, TouchPhase.Ended));
 					break;
@@ -162,17 +162,17 @@ namespace UnityEngine
 					if (go == null) { Log("error: no object " + p[0]); break; }
 					if (p.Length < 3) go.SendMessage(p[1]); else go.SendMessage(p[1], p[2].Trim());
 					break;
-				case "call": Call(a); break;
+				case "call": Call(words); break;
 				default: Log("unknown command"); break;
 			}
 		}
 
 		// call Class.Method [ARGS]: a public static method of a loaded type, arguments converted to the parameter types.
-		static void Call(string[] a)
+		static void Call(string[] words)
 		{
-			int dot = a[0].LastIndexOf('.');
-			string cls = a[0].Substring(0, dot), name = a[0].Substring(dot + 1);
-			var args = a.Skip(1).ToArray();
+			int dot = words[0].LastIndexOf('.');
+			string cls = words[0].Substring(0, dot), name = words[0].Substring(dot + 1);
+			var args = words.Skip(1).ToArray();
 			var entry = Assembly.GetEntryAssembly();
 			var asms = AppDomain.CurrentDomain.GetAssemblies().OrderBy(x => x == entry ? 0 : x == typeof(Host).Assembly ? 1 : 2);
 			MethodInfo m = null;
@@ -187,7 +187,7 @@ namespace UnityEngine
 				}
 				if (m != null) break;
 			}
-			if (m == null) { Log("error: no method " + a[0] + " with " + args.Length + " arguments"); return; }
+			if (m == null) { Log("error: no method " + words[0] + " with " + args.Length + " arguments"); return; }
 			var ps = m.GetParameters();
 			var values = new object[ps.Length];
 			for (int i = 0; i < ps.Length; i++)
