@@ -9,10 +9,9 @@ namespace UnityEngine
 		// A call to the hosting page's script.
 		public static void ExternalCall(string functionName, params object[] args) => Host.OnExternalCall?.Invoke(functionName, args);
 
-		// Sends OnApplicationQuit; the host stops once it sees PlayerLoop.quitRequested.
+		// Sends OnApplicationQuit; the host's frames go on until its input ends or `quit`.
 		public static void Quit()
 		{
-			PlayerLoop.quitRequested = true;
 			PlayerLoop.Quit();
 		}
 	}

@@ -15,7 +15,6 @@ namespace UnityEngine
 	{
 		internal static readonly List<(float when, Object obj)> destroyQueue = new List<(float, Object)>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal static bool quitRequested;
 		static bool quitSent;
 		static int deferring;
 
