@@ -145,7 +145,7 @@ namespace UnityEngine
 		}
 	}
 
-	// The placeholder text format (see the shared contract): `<path> [| <segment>]...` per line.
+	// The placeholder text format: `<path> [| <segment>]...` per line.
 	internal static class Placeholder
 	{
 		// A prefab template: `.` is the root, other paths are below it.
