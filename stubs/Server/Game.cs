@@ -91,9 +91,9 @@ public static class Game
 
 	// ---- sending: build a frame with Begin and the NET writers, then To/ToAll ----
 
-	static void Begin(int id)
+	static void Begin(byte id)
 	{
-		NET.BEGIN_WRITE(245, (byte)id);
+		NET.BEGIN_WRITE(245, id);
 	}
 
 	static void To(Player p)
@@ -274,9 +274,9 @@ public static class Game
 		int team;
 		if (!roster.TryGetValue(igid, out team))
 		{
-			int[] n = new int[2];
-			foreach (Player o in slots) if (o != null) n[o.Team]++;
-			team = n[1] < n[0] ? 1 : 0;
+			int[] teamSize = new int[2];
+			foreach (Player o in slots) if (o != null) teamSize[o.Team]++;
+			team = teamSize[1] < teamSize[0] ? 1 : 0;
 		}
 		p.Team = roster[igid] = team;
 		peer.Tag = p;
