@@ -8,7 +8,7 @@ public class FindGameTests
 	static readonly string[] OpenPlay = { "wait 3", "call GUIMain.SetActive false", "call GUIPlay.SetActive true", "wait 0.3" };
 
 	[Fact]
-	public void J17_ServerBrowserListsRefreshesWithLockAndConnects()
+	public void ServerBrowserListsRefreshesWithLockAndConnects()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -25,7 +25,7 @@ public class FindGameTests
 	}
 
 	[Fact]
-	public void J18_MatchmakingQueuesShowsStatusAndCancels()
+	public void MatchmakingQueuesShowsStatusAndCancels()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -42,7 +42,7 @@ public class FindGameTests
 	}
 
 	[Fact]
-	public void J19_PreMatchLobbyChatWeaponAndCountdownToGame()
+	public void PreMatchLobbyChatWeaponAndCountdownToGame()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -68,7 +68,7 @@ public class FindGameTests
 	}
 
 	[Fact]
-	public void J20_ReconnectTakesPlayerBackIntoRunningMatch()
+	public void ReconnectTakesPlayerBackIntoRunningMatch()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -83,7 +83,7 @@ public class FindGameTests
 	}
 
 	[Fact]
-	public void J21_LoadingScreenBackButtonWhileNoMapChosen()
+	public void LoadingScreenBackButtonWhileNoMapChosen()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -105,7 +105,7 @@ public class FindGameTests
 	}
 
 	[Fact]
-	public void J22_JoinLoadsMapIntoSpectatorWithClassSelect()
+	public void JoinLoadsMapIntoSpectatorWithClassSelect()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -122,7 +122,7 @@ public class FindGameTests
 	}
 
 	[Fact]
-	public void J23_ClassChoiceAndChangeSpawnWithClassLoadout()
+	public void ClassChoiceAndChangeSpawnWithClassLoadout()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{

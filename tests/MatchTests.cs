@@ -43,7 +43,7 @@ public class MatchTests
 	}
 
 	[Fact]
-	public void J24_MoveAndLookAreSeenByTheOther()
+	public void MoveAndLookAreSeenByTheOther()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -61,7 +61,7 @@ public class MatchTests
 	}
 
 	[Fact]
-	public void J25_SniperZoomHitKills()
+	public void SniperZoomHitKills()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -77,7 +77,7 @@ public class MatchTests
 	}
 
 	[Fact]
-	public void J26_ReloadFillsTheClip()
+	public void ReloadFillsTheClip()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -93,7 +93,7 @@ public class MatchTests
 	}
 
 	[Fact]
-	public void J27_SwitchByKeyAndTouch()
+	public void SwitchByKeyAndTouch()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -106,7 +106,7 @@ public class MatchTests
 	}
 
 	[Fact]
-	public void J28_GrenadeFliesExplodesAndHurts()
+	public void GrenadeFliesExplodesAndHurts()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -121,7 +121,7 @@ public class MatchTests
 	}
 
 	[Fact]
-	public void J29_SkillWithCooldown()
+	public void SkillWithCooldown()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -138,7 +138,7 @@ public class MatchTests
 	}
 
 	[Fact]
-	public void J30_DeathThenRespawn()
+	public void DeathThenRespawn()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{

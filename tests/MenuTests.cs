@@ -11,7 +11,7 @@ public class MenuTests
 	static readonly string[] ViewSecondRow = { "mouse 900 420", "wait 0.2", "click 1106 417", "wait 0.3" };
 
 	[Fact]
-	public void J2_SignInShowsProfileAndSameAccountGetsItAgain()
+	public void SignInShowsProfileAndSameAccountGetsItAgain()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -29,7 +29,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J4_ClassChoiceMovesSelectionAndListsThatClassesWeapons()
+	public void ClassChoiceMovesSelectionAndListsThatClassesWeapons()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -45,7 +45,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public async Task J5_LoadoutTakesOnlyPurchasedWeaponsAndIsRestoredAtNextSignIn()
+	public async Task LoadoutTakesOnlyPurchasedWeaponsAndIsRestoredAtNextSignIn()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -67,7 +67,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J6_WeaponViewBuysOnlyWithFunds()
+	public void WeaponViewBuysOnlyWithFunds()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -88,7 +88,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J7_ShopFiltersByClassAndOpensTheCardsWeapon()
+	public void ShopFiltersByClassAndOpensTheCardsWeapon()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -107,7 +107,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void J8_ProfileScreenShowsStatsAndWeaponCards()
+	public void ProfileScreenShowsStatsAndWeaponCards()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -124,7 +124,7 @@ public class MenuTests
 	}
 
 	[Fact]
-	public async Task J16_PageRefreshSendsMoneyAgain()
+	public async Task PageRefreshSendsMoneyAgain()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{

@@ -26,7 +26,7 @@ public class RoundTests
 	}
 
 	[Fact]
-	public void J31_PrepareBlocksThenCaptureFillsTheBar()
+	public void PrepareBlocksThenCaptureFillsTheBar()
 	{
 		using (ServerProcess server = new ServerProcess(8))
 		{
@@ -48,7 +48,7 @@ public class RoundTests
 	}
 
 	[Fact]
-	public void J32_TwoCapturedRoundsEndTheMatchWithResults()
+	public void TwoCapturedRoundsEndTheMatchWithResults()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -78,7 +78,7 @@ public class RoundTests
 	}
 
 	[Fact]
-	public async Task J33_ChatLineReachesTheOtherPlayer()
+	public async Task ChatLineReachesTheOtherPlayer()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -95,7 +95,7 @@ public class RoundTests
 	}
 
 	[Fact]
-	public void J34_TabHoldsTheScoreboard()
+	public void TabHoldsTheScoreboard()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -109,7 +109,7 @@ public class RoundTests
 	}
 
 	[Fact]
-	public void J35_EscapeMenuContinueOptionsDebugLeave()
+	public void EscapeMenuContinueOptionsDebugLeave()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -132,7 +132,7 @@ public class RoundTests
 	}
 
 	[Fact]
-	public async Task J36_TouchButtonsOnTheHud()
+	public async Task TouchButtonsOnTheHud()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -154,7 +154,7 @@ public class RoundTests
 	}
 
 	[Fact]
-	public async Task J37_FootstepsOfAnotherPlayerOnGrass()
+	public async Task FootstepsOfAnotherPlayerOnGrass()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -169,7 +169,7 @@ public class RoundTests
 	}
 
 	[Fact]
-	public async Task J38_ConsoleCommandsAndDropmenuWhenUnreachable()
+	public async Task ConsoleCommandsAndDropmenuWhenUnreachable()
 	{
 		ServerProcess server = new ServerProcess();
 		Task<string> client = Harness.ClientAsync(server, "j38@test", Harness.Concat(Harness.JoinMatch(), new[] {

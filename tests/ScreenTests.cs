@@ -6,7 +6,7 @@ using Xunit;
 public class ScreenTests
 {
 	[Fact]
-	public void J9_StatsScreenShowsTheLobbysStats()
+	public void StatsScreenShowsTheLobbysStats()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -21,7 +21,7 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void J10_RankingScreenRequestsAndShowsTheRanking()
+	public void RankingScreenRequestsAndShowsTheRanking()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -37,7 +37,7 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public async Task J11_OptionsSaveToPlayerPrefsCancelAndRestoreMode()
+	public async Task OptionsSaveToPlayerPrefsCancelAndRestoreMode()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -63,7 +63,7 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void J12_NameChangeFiltersLimitsAndShowsTheLobbysAnswer()
+	public void NameChangeFiltersLimitsAndShowsTheLobbysAnswer()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -85,7 +85,7 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void J13_CrystalPackGoesToBillingWhichAnswersUnpaid()
+	public void CrystalPackGoesToBillingWhichAnswersUnpaid()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -98,7 +98,7 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void J14_HiddenButtonOpensTheDebugPanel()
+	public void HiddenButtonOpensTheDebugPanel()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -118,7 +118,7 @@ public class ScreenTests
 	}
 
 	[Fact]
-	public void J15_DeveloperMenuLoadsAMapLocally()
+	public void DeveloperMenuLoadsAMapLocally()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{

@@ -3,7 +3,7 @@ using Xunit;
 public class StartTests
 {
 	[Fact]
-	public void J1_StartShowsAuthScreenThenMenu()
+	public void StartShowsAuthScreenThenMenu()
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
@@ -15,7 +15,7 @@ public class StartTests
 	}
 
 	[Fact]
-	public void J3_NoLobbyServerStaysOnAuthScreen()
+	public void NoLobbyServerStaysOnAuthScreen()
 	{
 		string output = Harness.Client(null, "j3@test", "wait 4", "screen");
 		Assert.Contains("АВТОРИЗАЦИЯ", Harness.Texts(Harness.Screen(output)));
