@@ -13,7 +13,7 @@ public class FindGameTests
 		using (ServerProcess server = new ServerProcess())
 		{
 			// the refresh button sits at 190 144 169 45; the second press falls inside its 3 s lock
-			string output = Harness.Client(server, "j17@test", "wait 3", "click \"НАЙТИ ИГРУ\"", "wait 1",
+			string output = Harness.Client(server, "browser@test", "wait 3", "click \"НАЙТИ ИГРУ\"", "wait 1",
 				"click \"ОБНОВИТЬ\"", "wait 0.5", "screen", "click 274 166", "wait 1",
 				"click \"1\"", "wait 0.3", "click \"ПОДКЛЮЧИТЬСЯ\"", "wait 2");
 			Assert.Contains("0/10", Harness.Texts(Harness.Screen(output, 0)));
@@ -29,7 +29,7 @@ public class FindGameTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			string output = Harness.Client(server, "j18@test", Harness.Concat(OpenPlay, new[] { "screen",
+			string output = Harness.Client(server, "queue@test", Harness.Concat(OpenPlay, new[] { "screen",
 				"click \"1x1\"", "wait 0.5", "screen", "click \"ОТМЕНИТЬ ПОИСК\"", "wait 0.5", "screen" }));
 			Assert.Contains("3x3", Harness.Texts(Harness.Screen(output, 0)));
 			var queued = Harness.Texts(Harness.Screen(output, 1));
@@ -46,10 +46,10 @@ public class FindGameTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			Task<string> a = Harness.ClientAsync(server, "j19a@test", Harness.Concat(OpenPlay, new[] { "click \"1x1\"",
+			Task<string> a = Harness.ClientAsync(server, "lobby-a@test", Harness.Concat(OpenPlay, new[] { "click \"1x1\"",
 				"wait 2", "screen", "click \"НАЖМИТЕ ЧТОБЫ НАПИСАТЬ СООБЩЕНИЕ\"", "wait 0.2", "click 500 687",
 				"key Return", "type при", "hold LeftControl", "wait 0.2", "release LeftControl", "type вет", "key Return", "wait 31", "screen" }));
-			Task<string> b = Harness.ClientAsync(server, "j19b@test", Harness.Concat(OpenPlay, new[] { "click \"1x1\"",
+			Task<string> b = Harness.ClientAsync(server, "lobby-b@test", Harness.Concat(OpenPlay, new[] { "click \"1x1\"",
 				"wait 2", "click \"L96\"", "wait 3", "screen", "wait 29", "screen" }));
 			Task.WaitAll(a, b);
 			var lobby = Harness.Texts(Harness.Screen(a.Result, 0));
@@ -72,9 +72,9 @@ public class FindGameTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			Task<string> stays = Harness.ClientAsync(server, "j20b@test", Harness.Concat(Harness.JoinMatch(), new[] { "wait 10" }));
-			Harness.Client(server, "j20a@test", Harness.Concat(Harness.JoinMatch(), new[] { "wait 1" }));
-			string again = Harness.Client(server, "j20a@test", "wait 4", "screen");
+			Task<string> stays = Harness.ClientAsync(server, "stays@test", Harness.Concat(Harness.JoinMatch(), new[] { "wait 10" }));
+			Harness.Client(server, "returns@test", Harness.Concat(Harness.JoinMatch(), new[] { "wait 1" }));
+			string again = Harness.Client(server, "returns@test", "wait 4", "screen");
 			stays.Wait();
 			Assert.Contains("to the running match", server.Log);
 			Assert.Contains("recv_auth mapname map3", again);
@@ -88,11 +88,11 @@ public class FindGameTests
 		using (ServerProcess server = new ServerProcess())
 		{
 			// the same account signs in on another device meanwhile, so the game key of the first is stale
-			Task<string> first = Harness.ClientAsync(server, "j21@test", new[] { "wait 3", "click \"НАЙТИ ИГРУ\"", "wait 1",
+			Task<string> first = Harness.ClientAsync(server, "loading@test", new[] { "wait 3", "click \"НАЙТИ ИГРУ\"", "wait 1",
 				"click \"1\"", "wait 4", "click \"ПОДКЛЮЧИТЬСЯ\"", "wait 1", "screen",
 				"click \"НАЗАД\"", "wait 1", "screen" });
 			Harness.WaitFor(() => server.Log.Contains("lobby: auth 1 "), 15);
-			Harness.ClientAsync(server, "j21@test", System.IO.Path.GetTempPath() + "prefs-j21-other.txt", "wait 3").Wait();
+			Harness.ClientAsync(server, "loading@test", System.IO.Path.GetTempPath() + "prefs-loading-other.txt", "wait 3").Wait();
 			string output = first.Result;
 			Assert.Contains("game: auth refused for 1", server.Log);
 			var loader = Harness.Texts(Harness.Screen(output, 0));
@@ -109,7 +109,7 @@ public class FindGameTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			string output = Harness.Client(server, "j22@test", "wait 3", "click \"НАЙТИ ИГРУ\"", "wait 1",
+			string output = Harness.Client(server, "join@test", "wait 3", "click \"НАЙТИ ИГРУ\"", "wait 1",
 				"click \"1\"", "wait 0.3", "click \"ПОДКЛЮЧИТЬСЯ\"", "wait 2", "screen");
 			Assert.Contains("game: Player1 (1) in slot 0, team 0", server.Log);
 			int auth = output.IndexOf("recv_auth mapname map3");
@@ -128,7 +128,7 @@ public class FindGameTests
 		{
 			// touch on the class button (8,84 of a 768-high screen), M twice, then the tank; walking into
 			// the zone wins the round, and the next spawn is the tank's
-			string output = Harness.Client(server, "j23@test", Harness.Concat(Harness.JoinMatch("СНАЙПЕР"), new[] {
+			string output = Harness.Client(server, "classchange@test", Harness.Concat(Harness.JoinMatch("СНАЙПЕР"), new[] {
 				"wait 1", "screen", "tap 37 108", "wait 0.3", "screen", "key M", "wait 0.3", "screen", "key M",
 				"wait 0.3", "click \"ТАНК\"", "hold W", "wait 7.5", "release W", "wait 12", "screen" }));
 			var sniper = Harness.Texts(Harness.Screen(output, 0));

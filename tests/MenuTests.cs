@@ -15,14 +15,14 @@ public class MenuTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			List<string> first = Harness.Texts(Harness.Screen(Harness.Client(server, "j2a@test", "wait 4", "screen")));
+			List<string> first = Harness.Texts(Harness.Screen(Harness.Client(server, "profile-a@test", "wait 4", "screen")));
 			Assert.Contains("Player1", first);
 			Assert.Contains("1", first);	// level
 			Assert.Contains("20", first);	// crystals
 			Assert.Contains("5000", first);	// coins
 			Assert.Contains("AK47", first);	// the inventory list
-			Assert.Contains("Player2", Harness.Texts(Harness.Screen(Harness.Client(server, "j2b@test", "wait 4", "screen"))));
-			List<string> again = Harness.Texts(Harness.Screen(Harness.Client(server, "j2a@test", "wait 4", "screen")));
+			Assert.Contains("Player2", Harness.Texts(Harness.Screen(Harness.Client(server, "profile-b@test", "wait 4", "screen"))));
+			List<string> again = Harness.Texts(Harness.Screen(Harness.Client(server, "profile-a@test", "wait 4", "screen")));
 			Assert.Contains("Player1", again);
 			Assert.DoesNotContain("Player3", again);
 		}
@@ -33,7 +33,7 @@ public class MenuTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			string output = Harness.Client(server, "j4@test", "wait 4", "click \"СНАЙПЕР\"", "wait 0.3", "screen");
+			string output = Harness.Client(server, "classes@test", "wait 4", "click \"СНАЙПЕР\"", "wait 0.3", "screen");
 			List<string> screen = Harness.Screen(output);
 			Assert.Contains("tex 30 413 169 45 -", screen);	// the selection bar on the sniper row
 			Assert.DoesNotContain("tex 30 244 169 45 -", screen);
@@ -52,12 +52,12 @@ public class MenuTests
 			string prefs = Path.GetTempFileName();
 			try
 			{
-				string menu = await Harness.ClientAsync(server, "j5@test", prefs, Harness.Concat(
+				string menu = await Harness.ClientAsync(server, "loadout@test", prefs, Harness.Concat(
 					new[] { "wait 4", "click \"РАЗВЕДЧИК\"", "wait 0.3", "click \"KRISS VECTOR\"", "wait 0.3" }, ViewSecondRow,
 					new[] { "click \"КУПИТЬ ЗА МОНЕТЫ\"", "wait 0.5", "click \"НАЗАД\"", "wait 0.3", "click \"KRISS VECTOR\"", "wait 0.3" }));
 				Assert.Single(Regex.Matches(menu, "sound MenuCamera"));	// the pick before the purchase is refused
 				Assert.Contains("weaponset_1_primary_1\t10", File.ReadAllText(prefs));
-				string match = await Harness.ClientAsync(server, "j5@test", prefs, Harness.Concat(Harness.JoinMatch("РАЗВЕДЧИК"), new[] { "screen" }));
+				string match = await Harness.ClientAsync(server, "loadout@test", prefs, Harness.Concat(Harness.JoinMatch("РАЗВЕДЧИК"), new[] { "screen" }));
 				List<string> hud = Harness.Texts(Harness.Screen(match));
 				Assert.Contains("25", hud);	// KRISS VECTOR's clip and spare ammo, not MP5's 30/120
 				Assert.Contains("150", hud);
@@ -71,7 +71,7 @@ public class MenuTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			string output = Harness.Client(server, "j6@test", Harness.Concat(
+			string output = Harness.Client(server, "weaponview@test", Harness.Concat(
 				new[] { "wait 4", "click \"РАЗВЕДЧИК\"", "wait 0.3" }, ViewSecondRow,
 				new[] { "click \"КУПИТЬ ЗА КРИСТАЛЛЫ\"", "wait 0.5", "screen", "click \"КУПИТЬ ЗА МОНЕТЫ\"", "wait 0.5", "screen" }));
 			List<string> unpaid = Harness.Texts(Harness.Screen(output, 0));
@@ -92,7 +92,7 @@ public class MenuTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			string output = Harness.Client(server, "j7@test", "wait 4", "call GUIMain.SetActive false", "call GUIShop.SetActive true",
+			string output = Harness.Client(server, "shop@test", "wait 4", "call GUIMain.SetActive false", "call GUIShop.SetActive true",
 				"wait 0.3", "click \"ПИСТОЛЕТЫ\"", "wait 0.3", "screen", "click \"КУПИТЬ\"", "wait 0.5", "screen");
 			List<string> cards = Harness.Texts(Harness.Screen(output, 0));
 			Assert.Contains("COLT1911", cards);
@@ -111,7 +111,7 @@ public class MenuTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			string output = Harness.Client(server, "j8@test", "wait 4", "call GUIMain.SetActive false", "call GUIInv.SetActive true",
+			string output = Harness.Client(server, "inventory@test", "wait 4", "call GUIMain.SetActive false", "call GUIInv.SetActive true",
 				"wait 0.3", "screen");
 			List<string> texts = Harness.Texts(Harness.Screen(output));
 			Assert.Contains("ПРОФИЛЬ", texts);
@@ -131,10 +131,10 @@ public class MenuTests
 			string prefs = Path.GetTempFileName();
 			try
 			{
-				Task<string> page = Harness.ClientAsync(server, "j16@test", new[] { "wait 4", "screen", "wait 10", "send Main cb_refresh", "wait 1", "screen" });
+				Task<string> page = Harness.ClientAsync(server, "refresh@test", new[] { "wait 4", "screen", "wait 10", "send Main cb_refresh", "wait 1", "screen" });
 				Harness.WaitFor(() => server.Log.Contains("lobby: auth 1 "), 20);
 				// the same account spends its coins elsewhere meanwhile
-				await Harness.ClientAsync(server, "j16@test", prefs, "wait 3", "call GUIMain.SetActive false", "call GUIShop.SetActive true",
+				await Harness.ClientAsync(server, "refresh@test", prefs, "wait 3", "call GUIMain.SetActive false", "call GUIShop.SetActive true",
 					"wait 0.3", "click \"ПИСТОЛЕТЫ\"", "wait 0.3", "click \"КУПИТЬ\"", "wait 0.5", "click \"КУПИТЬ ЗА МОНЕТЫ\"", "wait 0.5");
 				Assert.Contains("bought weapon 14", server.Log);
 				string output = await page;

@@ -31,7 +31,7 @@ public class RoundTests
 		using (ServerProcess server = new ServerProcess(8))
 		{
 			// the class is chosen about 3 s into the 8 s prepare: a run meets the block, a later one the zone
-			string output = Harness.Client(server, "j31@test", Harness.Concat(Harness.JoinMatch(), new[] {
+			string output = Harness.Client(server, "capture@test", Harness.Concat(Harness.JoinMatch(), new[] {
 				"hold LeftShift", "hold W", "wait 1.5", "release W", "screen",
 				"wait 5", "hold W", "wait 3.8", "release W", "wait 2.5", "screen" }));
 			List<string> prepare = Texts(output, 0), round = Texts(output, 1);
@@ -54,7 +54,7 @@ public class RoundTests
 		{
 			// 10 s in the zone win a round (13-14 s after the run starts); the screen at 14.6 s falls in
 			// the caption and the 2 s prepare; the second run starts once the block is gone
-			string output = Harness.Client(server, "j32@test", Harness.Concat(Harness.JoinMatch(), Run,
+			string output = Harness.Client(server, "matchend@test", Harness.Concat(Harness.JoinMatch(), Run,
 				new[] { "wait 9.8", "screen", "wait 1.8" }, Run, new[] { "wait 16", "screen", "click \"ИГРАТЬ ДАЛЬШЕ\"", "wait 3", "screen" }));
 			List<string> between = Texts(output, 0), results = Texts(output, 1), again = Texts(output, 2);
 			Assert.Contains("ТОЧКА ЗАХВАЧЕНА", between);
@@ -82,10 +82,10 @@ public class RoundTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			Task<string> a = Harness.ClientAsync(server, "j33a@test", Harness.Concat(Harness.JoinMatch("СНАЙПЕР"), new[] {
+			Task<string> a = Harness.ClientAsync(server, "chat-a@test", Harness.Concat(Harness.JoinMatch("СНАЙПЕР"), new[] {
 				"key Return", "wait 0.3", "key Return", "wait 0.3",	// an empty line sends nothing
 				"key Return", "wait 0.3", "type hello team", "wait 0.3", "key Return", "wait 3" }));
-			Task<string> b = Harness.ClientAsync(server, "j33b@test", Harness.Concat(Harness.JoinMatch("СНАЙПЕР"), new[] { "wait 3", "screen" }));
+			Task<string> b = Harness.ClientAsync(server, "chat-b@test", Harness.Concat(Harness.JoinMatch("СНАЙПЕР"), new[] { "wait 3", "screen" }));
 			List<string> texts = Texts(await b, -1);
 			await a;
 			List<string> chat = texts.Where(t => t.Contains("</color>")).ToList();
@@ -99,7 +99,7 @@ public class RoundTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			string output = Harness.Client(server, "j34@test", Harness.Concat(Harness.JoinMatch(), new[] {
+			string output = Harness.Client(server, "scoreboard@test", Harness.Concat(Harness.JoinMatch(), new[] {
 				"hold Tab", "wait 0.3", "screen", "release Tab", "wait 0.3", "screen" }));
 			List<string> held = Texts(output, 0), released = Texts(output, 1);
 			Assert.Contains("УБИЙСТВА", held);
@@ -113,7 +113,7 @@ public class RoundTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			string output = Harness.Client(server, "j35@test", Harness.Concat(Harness.JoinMatch(), new[] {
+			string output = Harness.Client(server, "escape@test", Harness.Concat(Harness.JoinMatch(), new[] {
 				"key Escape", "wait 0.3", "screen", "click \"ПРОДОЛЖИТЬ\"", "wait 0.3", "screen",
 				"key Escape", "wait 0.3", "click \"НАСТРОЙКИ\"", "wait 0.3", "screen",
 				"key Escape", "wait 0.3", "click \"DEBUG\"", "wait 0.3", "screen",
@@ -137,10 +137,10 @@ public class RoundTests
 		using (ServerProcess server = new ServerProcess())
 		{
 			// a: sniper (zoom, reload, swap, special, class); b: storm (menu and skill, so it does not shoot)
-			Task<string> a = Harness.ClientAsync(server, "j36a@test", Harness.Concat(Harness.JoinMatch("СНАЙПЕР"), new[] {
+			Task<string> a = Harness.ClientAsync(server, "touch-a@test", Harness.Concat(Harness.JoinMatch("СНАЙПЕР"), new[] {
 				"wait 2", "tap 1212 461", "wait 0.5", "screen", "wait 2", "tap 1212 390", "wait 3", "screen",
 				"tap 893 650", "wait 0.5", "screen", "tap 1212 315", "wait 2", "tap 37 108", "wait 0.3", "screen" }));
-			Task<string> b = Harness.ClientAsync(server, "j36b@test", Harness.Concat(Harness.JoinMatch().Take(7).ToArray(), new[] {
+			Task<string> b = Harness.ClientAsync(server, "touch-b@test", Harness.Concat(Harness.JoinMatch().Take(7).ToArray(), new[] {
 				"click \"ШТУРМОВИК\"", "tap 37 37", "wait 1", "tap 640 637", "wait 0.5", "screen", "wait 8" }));
 			string outA = await a, outB = await b;
 			Assert.Contains(Harness.Screen(outA, 0), l => l.StartsWith("tex -80 0 1440 720 "));	// scope
@@ -158,8 +158,8 @@ public class RoundTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			Task<string> a = Harness.ClientAsync(server, "j37a@test", Harness.Concat(Harness.JoinMatch("СНАЙПЕР"), new[] { "wait 7" }));
-			Task<string> b = Harness.ClientAsync(server, "j37b@test", Harness.Concat(Harness.JoinMatch("СНАЙПЕР"), new[] {
+			Task<string> a = Harness.ClientAsync(server, "steps-a@test", Harness.Concat(Harness.JoinMatch("СНАЙПЕР"), new[] { "wait 7" }));
+			Task<string> b = Harness.ClientAsync(server, "steps-b@test", Harness.Concat(Harness.JoinMatch("СНАЙПЕР"), new[] {
 				"wait 1", "hold W", "wait 4", "release W", "wait 1" }));
 			await b;
 			var steps = Regex.Matches(await a, @"sound Player_(\d)\(\d+\) ([A-Za-z]+)\d").Cast<Match>().ToList();
@@ -172,7 +172,7 @@ public class RoundTests
 	public async Task ConsoleCommandsAndDropmenuWhenUnreachable()
 	{
 		ServerProcess server = new ServerProcess();
-		Task<string> client = Harness.ClientAsync(server, "j38@test", Harness.Concat(Harness.JoinMatch(), new[] {
+		Task<string> client = Harness.ClientAsync(server, "console@test", Harness.Concat(Harness.JoinMatch(), new[] {
 			"send GUI Command hello server", "wait 0.5", "send GUI Command dropmenu", "wait 1", "screen",
 			"click \"НАЙТИ ИГРУ\"", "wait 1", "click \"1\"", "wait 4", "click \"ПОДКЛЮЧИТЬСЯ\"", "wait 1.5", "screen" }));
 		// the servers go down once the list is shown, before the player connects

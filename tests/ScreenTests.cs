@@ -11,7 +11,7 @@ public class ScreenTests
 		using (ServerProcess server = new ServerProcess())
 		{
 			// the stats icon left of НАЙТИ ИГРУ
-			string output = Harness.Client(server, "j9@test", "wait 3", "click 471 133", "wait 0.3", "screen");
+			string output = Harness.Client(server, "stats@test", "wait 3", "click 471 133", "wait 0.3", "screen");
 			var texts = Harness.Texts(Harness.Screen(output));
 			Assert.Contains("УБИЙСТВА", texts);
 			Assert.Contains("ПРОЦЕНТ ПОБЕД", texts);
@@ -25,9 +25,9 @@ public class ScreenTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			Harness.Client(server, "j10a@test", "wait 3");
+			Harness.Client(server, "ranking-a@test", "wait 3");
 			// the ranking icon, two left of НАЙТИ ИГРУ
-			string output = Harness.Client(server, "j10b@test", "wait 3", "click 387 133", "wait 0.5", "screen");
+			string output = Harness.Client(server, "ranking-b@test", "wait 3", "click 387 133", "wait 0.5", "screen");
 			var texts = Harness.Texts(Harness.Screen(output));
 			Assert.Contains("МЕСТО", texts);
 			Assert.Contains("Player1", texts);
@@ -41,10 +41,10 @@ public class ScreenTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			string prefs = Path.Combine(Path.GetTempPath(), "prefs-j11-" + server.LobbyPort + ".txt");
+			string prefs = Path.Combine(Path.GetTempPath(), "prefs-options-" + server.LobbyPort + ".txt");
 			File.Delete(prefs);
 			// first slider (mouse speed) at 80 %, quality high, save; zoom slider moved, then cancel
-			string output = await Harness.ClientAsync(server, "j11@test", prefs, "wait 3", "click 1248 31", "wait 0.3",
+			string output = await Harness.ClientAsync(server, "options@test", prefs, "wait 3", "click 1248 31", "wait 0.3",
 				"click 862 249", "wait 0.1", "click \"ВЫСОКОЕ\"", "wait 0.1", "click \"СОХРАНИТЬ\"", "wait 0.2", "screen",
 				"click 700 315", "wait 0.1", "click \"ОТМЕНА\"", "wait 0.2", "screen",
 				"click \"ВОССТАНОВИТЬ ПОКУПКИ\"", "wait 0.2", "screen");
@@ -57,7 +57,7 @@ public class ScreenTests
 			Assert.Contains("quality\t2", stored);
 
 			// the next start reads them back
-			output = await Harness.ClientAsync(server, "j11@test", prefs, "wait 3", "click 1248 31", "wait 0.3", "screen");
+			output = await Harness.ClientAsync(server, "options@test", prefs, "wait 3", "click 1248 31", "wait 0.3", "screen");
 			Assert.Equal("8.0", Harness.Texts(Harness.Screen(output)).First(t => t.EndsWith(".0")));
 		}
 	}
@@ -69,7 +69,7 @@ public class ScreenTests
 		{
 			// ИЗМЕНИТЬ, focus the field, clear the seven letters of "Player1"
 			string[] edit = Harness.Concat(new[] { "click \"ИЗМЕНИТЬ\"", "wait 0.1", "click 640 280" }, Enumerable.Repeat("key Backspace", 7).ToArray());
-			string output = Harness.Client(server, "j12@test", Harness.Concat(new[] { "wait 3", "click 1000 31", "wait 0.3" }, edit,
+			string output = Harness.Client(server, "name@test", Harness.Concat(new[] { "wait 3", "click 1000 31", "wait 0.3" }, edit,
 				new[] { "type Ив@ан!_ABCDEFGHIJKLMNOP", "wait 0.2", "screen" }, Enumerable.Repeat("key Backspace", 14).ToArray(),
 				new[] { "click \"СОХРАНИТЬ\"", "wait 0.5", "screen" }, edit,
 				new[] { "type Иван_1", "click \"СОХРАНИТЬ\"", "wait 0.5", "screen" }));
@@ -89,7 +89,7 @@ public class ScreenTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			string output = Harness.Client(server, "j13@test", "wait 3", "click 1199 31", "wait 0.3", "click 495 374", "wait 0.5", "screen");
+			string output = Harness.Client(server, "crystals@test", "wait 3", "click 1199 31", "wait 0.3", "click 495 374", "wait 0.5", "screen");
 			Assert.Contains("GP purchase crystal_2: unpaid", output);
 			var texts = Harness.Texts(Harness.Screen(output));
 			Assert.Contains("ПОКУПКА КРИСТАЛЛОВ", texts);
@@ -102,11 +102,11 @@ public class ScreenTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			string output = Harness.Client(server, "j14@test", "wait 3", "click 640 5", "wait 0.2", "screen",
+			string output = Harness.Client(server, "debug@test", "wait 3", "click 640 5", "wait 0.2", "screen",
 				"click \"CONNECT\"", "click \"BUY\"", "click \"EXIT\"", "click \"CONSUME\"", "click \"ADMOB\"",
 				"click \"HIDEUI\"", "wait 0.2", "screen");
 			Assert.Contains("auth google: 1", Harness.Texts(Harness.Screen(output, 0))); // the console
-			Assert.Contains("GP sign out j14@test", output);
+			Assert.Contains("GP sign out debug@test", output);
 			Assert.Contains("GP purchase crystal_1", output);
 			Assert.Contains("GP clear data", output);
 			Assert.Contains("GP consume crystal_1", output);
@@ -122,7 +122,7 @@ public class ScreenTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			string output = Harness.Client(server, "j15@test", "wait 3", "key Home", "wait 0.2",
+			string output = Harness.Client(server, "developer@test", "wait 3", "key Home", "wait 0.2",
 				"click \"Загрузить карту\"", "wait 0.2", "screen", "click \"map2\"", "wait 2", "screen");
 			Assert.Contains("map5", Harness.Texts(Harness.Screen(output, 0)));
 			Assert.Contains("Map.LoadMap( )", output);

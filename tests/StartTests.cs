@@ -7,7 +7,7 @@ public class StartTests
 	{
 		using (ServerProcess server = new ServerProcess())
 		{
-			string output = Harness.Client(server, "j1@test", "wait 3", "screen");
+			string output = Harness.Client(server, "start@test", "wait 3", "screen");
 			Assert.Contains("Main.Awake( )", output);
 			Assert.Contains("Main.LoadEnd", output);
 			Assert.Contains("Player1", Harness.Texts(Harness.Screen(output)));
@@ -17,7 +17,7 @@ public class StartTests
 	[Fact]
 	public void NoLobbyServerStaysOnAuthScreen()
 	{
-		string output = Harness.Client(null, "j3@test", "wait 4", "screen");
+		string output = Harness.Client(null, "nolobby@test", "wait 4", "screen");
 		Assert.Contains("АВТОРИЗАЦИЯ", Harness.Texts(Harness.Screen(output)));
 		Assert.DoesNotContain("Exception", output);
 	}
