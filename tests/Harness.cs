@@ -1,5 +1,5 @@
 /*
- * Runs the jobs as a player runs them: the server stand-in as its own process on free loopback
+ * Plays the game as a player plays it: the server stand-in as its own process on free loopback
  * ports, and the client's start (Game.dll) fed host commands on standard input. Each test gets a
  * fresh server, so accounts and the match start empty.
  */

@@ -1,5 +1,5 @@
 /*
- * The rules, branches and error paths the jobs rest on, one nested group a part, run in this
+ * The rules, branches and error paths the game rests on, one nested group a part, run in this
  * process against the game's own classes on the startup objects World builds (see RuleWorld.cs).
  */
 using System;
