@@ -46,27 +46,27 @@ public static class Harness
 
 	public static int FreePort()
 	{
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
 		return port;
 	}
 
 	public static Process Start(string dll, string args, StringBuilder output)
 	{
-		ProcessStartInfo si = new ProcessStartInfo("dotnet", "\"" + dll + "\" " + args)
+		ProcessStartInfo startInfo = new ProcessStartInfo("dotnet", "\"" + dll + "\" " + args)
 		{
 			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
 			UseShellExecute = false, StandardOutputEncoding = Encoding.UTF8, WorkingDirectory = Path.GetTempPath()
 		};
-		Process p = Process.Start(si);
-		DataReceivedEventHandler add = (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
-		p.OutputDataReceived += add;
-		p.ErrorDataReceived += add;
-		p.BeginOutputReadLine();
-		p.BeginErrorReadLine();
-		return p;
+		Process process = Process.Start(startInfo);
+		DataReceivedEventHandler append = (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+		process.OutputDataReceived += append;
+		process.ErrorDataReceived += append;
+		process.BeginOutputReadLine();
+		process.BeginErrorReadLine();
+		return process;
 	}
 
 	public static void WaitFor(Func<bool> done, double seconds)
@@ -93,11 +93,11 @@ public static class Harness
 		return Task.Run(() =>
 		{
 			StringBuilder output = new StringBuilder();
-			Process p = Start(GameDll, "--lobby 127.0.0.1:" + lobby + " --account " + account + " --prefs \"" + prefs + "\"", output);
-			foreach (string c in commands) p.StandardInput.WriteLine(c);
-			p.StandardInput.WriteLine("quit");
-			if (!p.WaitForExit(120000)) p.Kill();
-			p.WaitForExit();
+			Process process = Start(GameDll, "--lobby 127.0.0.1:" + lobby + " --account " + account + " --prefs \"" + prefs + "\"", output);
+			foreach (string command in commands) process.StandardInput.WriteLine(command);
+			process.StandardInput.WriteLine("quit");
+			if (!process.WaitForExit(120000)) process.Kill();
+			process.WaitForExit();
 			lock (output) return output.ToString();
 		});
 	}
@@ -131,6 +131,6 @@ public static class Harness
 
 	public static string[] Concat(params string[][] parts)
 	{
-		return parts.SelectMany(x => x).ToArray();
+		return parts.SelectMany(part => part).ToArray();
 	}
 }
