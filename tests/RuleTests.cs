@@ -82,7 +82,7 @@ public class RuleTests
 			public readonly Peer Peer = new Peer();
 			readonly bool lobby;
 			readonly GameObject go;
-			readonly MonoBehaviour c;
+			readonly MonoBehaviour client;
 			readonly MasterClient keepMaster;
 			readonly Client keepClient;
 			readonly int keepPort;
@@ -99,44 +99,44 @@ public class RuleTests
 				if (lobby)
 				{
 					MasterClient.PORT = Peer.Port;
-					MasterClient m = go.AddComponent<MasterClient>();
-					m.PostAwake();
-					c = m;
+					MasterClient master = go.AddComponent<MasterClient>();
+					master.PostAwake();
+					client = master;
 				}
 				else
 				{
 					Client.PORT = Peer.Port;
-					Client k = go.AddComponent<Client>();
-					k.Awake();
-					c = k;
+					Client game = go.AddComponent<Client>();
+					game.Awake();
+					client = game;
 				}
 				Connect();
 			}
 
 			public void Connect()
 			{
-				if (lobby) ((MasterClient)c).CloseClient();
-				World.Invoke(c, "Connect");
+				if (lobby) ((MasterClient)client).CloseClient();
+				World.Invoke(client, "Connect");
 				Peer.Accept();
 			}
 
 			public List<byte[]> Packets()
 			{
-				List<Packet> l = (List<Packet>)World.Get(c, "packetlist");
-				lock (l) return l.Select(p => p.Buffer.Take(p.Len).ToArray()).ToList();
+				List<Packet> packets = (List<Packet>)World.Get(client, "packetlist");
+				lock (packets) return packets.Select(p => p.Buffer.Take(p.Len).ToArray()).ToList();
 			}
 
 			public void Dispose()
 			{
 				if (lobby)
 				{
-					((MasterClient)c).CloseClient();
+					((MasterClient)client).CloseClient();
 					MasterClient.cs = keepMaster;
 					MasterClient.PORT = keepPort;
 				}
 				else
 				{
-					((Client)c).Disconnect();
+					((Client)client).Disconnect();
 					Client.cs = keepClient;
 					Client.PORT = keepPort;
 				}
@@ -273,11 +273,11 @@ public class RuleTests
 
 		static WeaponInv Weapon(string name) => new WeaponInv(40, name, 0, 30, 90, true, Vector3.zero, Vector3.zero, 0, 0, 0, 0);
 
-		static Texture2D Icon(Color c)
+		static Texture2D Icon(Color colour)
 		{
-			Texture2D t = new Texture2D(2, 2);
-			t.SetPixels(Enumerable.Repeat(c, 4).ToArray());
-			return t;
+			Texture2D icon = new Texture2D(2, 2);
+			icon.SetPixels(Enumerable.Repeat(colour, 4).ToArray());
+			return icon;
 		}
 
 		[Fact]
@@ -383,14 +383,14 @@ public class RuleTests
 		public void ScoreMarksTakeTheTeamColours()
 		{
 			World.Ensure();
-			Color r = GUIM.colorlist[2], b = GUIM.colorlist[4], w = Color.white;
+			Color red = GUIM.colorlist[2], blue = GUIM.colorlist[4], white = Color.white;
 			Func<int, int, int, Color[]> marks = (s0, s1, steam) => { HUD.UpdateScore(s0, s1, steam); return (Color[])((Color[])World.Get(typeof(HUD), "cScore")).Clone(); };
 			try
 			{
-				Assert.Equal(new[] { r, b, b, b }, marks(1, 2, 1));
-				Assert.Equal(new[] { r, b, r, r }, marks(2, 1, 0));
-				Assert.Equal(new[] { r, b, r, r }, marks(2, 2, 0));
-				Assert.Equal(new[] { w, w, w, w }, marks(0, 0, 2));
+				Assert.Equal(new[] { red, blue, blue, blue }, marks(1, 2, 1));
+				Assert.Equal(new[] { red, blue, red, red }, marks(2, 1, 0));
+				Assert.Equal(new[] { red, blue, red, red }, marks(2, 2, 0));
+				Assert.Equal(new[] { white, white, white, white }, marks(0, 0, 2));
 			}
 			finally
 			{
@@ -588,19 +588,19 @@ public class RuleTests
 		{
 			try
 			{
-				Weapon m = Arm(15, 5, 25, 2, 10);
+				Weapon mauser = Arm(15, 5, 25, 2, 10);
 				Shooter.cs.StartReload();
 				Assert.Equal(1, Controll.ReloadType);
 				Assert.Equal(1.8f, Shooter.reload_end - Shooter.reload_start, 3);
 				Finish();
-				Assert.Equal((3, 9, "3", "9"), Counts(m));
+				Assert.Equal((3, 9, "3", "9"), Counts(mauser));
 
 				Arm(15, 5, 25, 0, 10);
 				Shooter.cs.StartReload();
 				Assert.Equal(0, Controll.ReloadType);
 				Assert.Equal(4f, Shooter.reload_end - Shooter.reload_start, 3);
 				Finish();
-				Assert.Equal((5, 5, "5", "5"), Counts(m));
+				Assert.Equal((5, 5, "5", "5"), Counts(mauser));
 			}
 			finally
 			{
