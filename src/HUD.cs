@@ -587,7 +587,6 @@ public class HUD : MonoBehaviour
         int   len_frame = p.maxhealth/20;
         int chw = (int)GUIM.YRES(42);
         int chl = len_frame * chw;
-        int cold = chl/2;
         float max = p.maxhealth/(16.0f*20.0f);
         float per = p.health/(16.0f*20.0f);
 
@@ -667,7 +666,6 @@ public class HUD : MonoBehaviour
             float delta = item.time - time;
             int s = (int)(delta*50);            
             float ram = 37.5f-(s);
-            float dif = 37.5f/s;
             if (s<4) s = 4;
             GUIM.DrawText(new Rect(Screen.width/2f + coord_x + ram * GUIM.YRES(1), Screen.height/2f - coord_y - ram * GUIM.YRES(4), GUIM.YRES(80), GUIM.YRES(40)), item.damage, TextAnchor.MiddleCenter, BaseColor.Red, 0, s, false);
         }
