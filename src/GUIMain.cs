@@ -142,13 +142,13 @@ public static void SetActive(bool v){
 
 			GameObject shadow=Resources.Load("prefabs/shadow")as GameObject;
 
-			goShadow=(GameObject)Instantiate(shadow);
+			goShadow=Instantiate(shadow);
 			goShadow.transform.localPosition=new Vector3(-1.44f,-0.18f,-4.117f);
 			goShadow.transform.localEulerAngles=new Vector3(90f,0f,0f);
 
 			if(goBack==null){
 				GameObject back=Resources.Load("prefabs/backmenu")as GameObject;
-				goBack=(GameObject)Instantiate(back);
+				goBack=Instantiate(back);
 				DontDestroyOnLoad(goBack);
 			}
 

@@ -240,14 +240,14 @@ public class GUIServer : MonoBehaviour
         GUI.color = new Color(0, 0, 0, 1 - backoffset);
         GUI.DrawTexture(rGhost, tBack);
 
-        Rect rButton = new Rect(Screen.width / 2f - GUIM.YRES(500), Screen.height - GUIM.YRES(146), GUIM.YRES(200), GUIM.YRES(48));
+        Rect rBack = new Rect(Screen.width / 2f - GUIM.YRES(500), Screen.height - GUIM.YRES(146), GUIM.YRES(200), GUIM.YRES(48));
         GUI.color = Color.black;
-        GUI.DrawTexture(rButton, tBack);
+        GUI.DrawTexture(rBack, tBack);
 
         GUI.color = Color.white;
 
-        GUIM.DrawText(rButton, sBack, TextAnchor.MiddleCenter, BaseColor.White, 0, 16f);
-        if (GUIM.HideButton(rButton))
+        GUIM.DrawText(rBack, sBack, TextAnchor.MiddleCenter, BaseColor.White, 0, 16f);
+        if (GUIM.HideButton(rBack))
         {
             GUIMain.cs.HideAll();
             GUIMain.SetActive(true);

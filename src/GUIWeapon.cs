@@ -72,7 +72,7 @@ public class GUIWeapon : MonoBehaviour
 			return;
 		}
 		
-		GameObject main = (GameObject)GameObject.Instantiate(prefab);
+		GameObject main = GameObject.Instantiate(prefab);
 		main.name="view_weapon_"+Time.time;
 		GameObject mesh = GameObject.Find( main.name+"/MeshGun/Gun");
 		if(mesh==null)
